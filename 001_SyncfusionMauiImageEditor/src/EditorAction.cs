@@ -1,0 +1,60 @@
+using Android.Graphics;
+using System.Collections.Generic;
+
+namespace Syncfusion.Maui.ImageEditor
+{
+    /// <summary>
+    /// Specifies editor action class
+    /// </summary>
+    internal class EditorAction
+    {
+        /// <summary>
+        /// Written only through the RotationY setter; the class has no getter, so the stored value
+        /// is not read back from outside.
+        /// </summary>
+        private double _rotationY;
+
+        /// <summary>
+        /// Specifies image rotation
+        /// </summary>
+        internal double Rotation { get; set; }
+
+        /// <summary>
+        /// Specifies rotation on X direction
+        /// </summary>
+        internal double RotationX { get; set; }
+
+        /// <summary>
+        /// Specifies rotation on Y direction
+        /// </summary>
+        internal double RotationY {
+            // Set-only property: callers can assign a Y rotation to the step but cannot read it
+            // back.
+            set
+            {
+                this._rotationY = value;
+
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the action of the editor
+        /// </summary>
+        internal ToolbarAction? Action { get; set; }
+
+        /// <summary>
+        /// Gets or sets action related annotation cache
+        /// </summary>
+        internal AnnotationCache AnnotationCache { get; set; }
+
+        /// <summary>
+        /// Gets or sets cached bitmap
+        /// </summary>
+        internal Bitmap? CachedImage { get; set; }
+
+        /// <summary>
+        /// Stores the annotation of editor
+        /// </summary>
+        internal List<AnnotationCache>? Annotations { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Lantano.LORBELIA.MAUI.Models
+{
+    public enum ScanMethod
+    {
+        MultiScan, ProdOrder, ExtInt, Foil, BatchNo
+    }
+}

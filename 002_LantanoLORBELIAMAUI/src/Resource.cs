@@ -1,0 +1,6 @@
+namespace Lantano.LORBELIA.MAUI
+{
+    public partial class Resource
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using Microsoft.Maui.Controls.Xaml;
+using Lantano.LORBELIA.MAUI.ViewModels;
+
+namespace Lantano.LORBELIA.MAUI.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class DAAuthorizingRequestDetailPage : BasePage<DAAuthorizingRequestDetailViewModel>
+{
+}

@@ -1,0 +1,134 @@
+using Lantano.LORBELIA.MAUI.ViewModels;
+using Lantano.LORBELIA.MAUI.Models;
+using CommunityToolkit.Maui.Core;
+
+namespace Lantano.LORBELIA.MAUI.Views;
+
+public partial class ECClaimDetailPage : BasePage<ECClaimDetailViewModel>
+{
+    public ECClaimDetailPage(ECClaimDetailViewModel viewModel)
+        : base(viewModel)
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// Opens the new-entry picker and routes its result to the matching edit page, each opened for
+    /// this claim's ID. A result that matches no branch (e.g. the popup was dismissed) does
+    /// nothing.
+    /// </summary>
+    async void ImageButton_Clicked(System.Object sender, System.EventArgs e)
+    {
+        // The popup reads its input from this shared dictionary, so stale keys from an earlier
+        // popup are cleared before "Rights" is added.
+        Global.PopupDictionary.Clear();
+        Global.PopupDictionary.Add("Rights", BindingContext.EditRights);
+
+        var result = await PopupService.ShowPopupAsync<PopupNewECClaim, String>(this.Navigation, Global.DismisablePopupOptions);
+
+        if (result.Result == "NewAction")
+        {
+            var action = new ECAction
+            {
+                ID = Guid.NewGuid(),
+                IsNew = true
+            };
+
+            await NavigationService.ShowPageEx<ECActionEditPage>(BindingContext.Claim.ID, new Dictionary<string, object> { {"ECAction", action} }, true);
+        }
+        else if (result.Result == "NewRootCause")
+        {
+            var root = new ECRootCause
+            {
+                ID = Guid.NewGuid(),
+                IsNew = true
+            };
+
+            await NavigationService.ShowPageEx<ECRootCauseEditPage>(BindingContext.Claim.ID, new Dictionary<string, object> { {"ECRootCause", root} }, true);
+        }
+        else if (result.Result == "NewRequest")
+        {
+            // New requests start with status code "N"; the other new entries carry only a fresh ID
+            // and the IsNew flag.
+            var request = new ECRequest
+            {
+                ID = Guid.NewGuid(),
+                IsNew = true,
+                StatusCode = "N"
+            };
+
+            await NavigationService.ShowPageEx<ECRequestEditPage>(BindingContext.Claim.ID, new Dictionary<string, object> { {"ECRequest", request} }, true);
+        }
+        else if (result.Result == "NewCommunication")
+        {
+            var comm = new ECCommunication
+            {
+                ID = Guid.NewGuid(),
+                IsNew = true,
+                DateAndTime = DateTime.Now
+            };
+
+            await NavigationService.ShowPageEx<ECCommunicationEditPage>(BindingContext.Claim.ID, new Dictionary<string, object> { {"ECCommunication", comm} }, true);
+        }
+        else if (result.Result == "NewDocument")
+        {
+            // Documents reuse the claim's existing DMS collection instead of a new object, so the
+            // edit page works on that same instance.
+            await NavigationService.ShowPageEx<DMSEditPage>(BindingContext.Claim.ID, new Dictionary<string, object> { {"DMSFiles", BindingContext.DMS} }, true);
+        }
+    }
+
+    async void OrderRow_Tapped(System.Object sender, TappedEventArgs e)
+    {
+        // The tap gesture's CommandParameter is expected to be bound to the row item; a missing or
+        // differently typed parameter throws at the cast.
+        var notNullParameter = e.Parameter!;
+        var row = (ECOrderRow)notNullParameter;
+
+        await BindingContext.OrderRowClicked(row);
+    }
+
+    async void RootCause_Tapped(System.Object sender, TappedEventArgs e)
+    {
+        var notNullParameter = e.Parameter!;
+        var root = (ECRootCause)notNullParameter;
+
+        await BindingContext.RootCauseClicked(root);
+    }
+
+    async void Action_Tapped(System.Object sender, TappedEventArgs e)
+    {
+        var notNullParameter = e.Parameter!;
+        var action = (ECAction)notNullParameter;
+
+        await BindingContext.ActionClicked(action);
+    }
+
+    async void Request_Tapped(System.Object sender, TappedEventArgs e)
+    {
+        var notNullParameter = e.Parameter!;
+        var requ = (ECRequest)notNullParameter;
+
+        await BindingContext.RequestClicked(requ);
+    }
+
+    async void Communication_Tapped(System.Object sender, TappedEventArgs e)
+    {
+        var notNullParameter = e.Parameter!;
+        var comm = (ECCommunication)notNullParameter;
+
+        await BindingContext.CommunicationClicked(comm);
+    }
+
+    /// <summary>
+    /// The refunded state is recognised by its icon file name, so renaming that icon changes which
+    /// page opens here.
+    /// </summary>
+    async void StatusEdit_Tapped(System.Object sender, TappedEventArgs e)
+    {
+        if (BindingContext.BackTaskIcon == "icon_state_refunded.png")
+            await NavigationService.ShowPageEx<ECClaimActionStatusPage>(BindingContext.Claim.ID, true);
+        else
+            await NavigationService.ShowPageEx<ECClaimStatusSelectPage>(BindingContext.Claim.ID, true);
+    }
+}

@@ -1,0 +1,14 @@
+using Lantano.LORBELIA.MAUI.ViewModels;
+
+namespace Lantano.LORBELIA.MAUI.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class TMQualityCheckDetailEditPage : BasePage<TMQualityCheckDetailEditViewModel>
+{
+    private sealed partial class pm
+    {
+        public pm()
+        {
+        }
+    }
+}

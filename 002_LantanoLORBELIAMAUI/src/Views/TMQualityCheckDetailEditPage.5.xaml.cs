@@ -1,0 +1,12 @@
+using Microsoft.Maui;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Controls.Xaml;
+
+using Lantano.LORBELIA.MAUI.ViewModels;
+
+namespace Lantano.LORBELIA.MAUI.Views;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class TMQualityCheckDetailEditPage : BasePage<TMQualityCheckDetailEditViewModel>
+{
+}

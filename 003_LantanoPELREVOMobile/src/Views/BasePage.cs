@@ -1,0 +1,74 @@
+using CommunityToolkit.Maui;
+using Lantano.PELREVO.Mobile.Services;
+using Lantano.PELREVO.Mobile.ViewModels;
+namespace Lantano.PELREVO.Mobile.Views;
+public abstract class BasePage : ContentPage
+{
+	protected BasePage(BaseViewModel viewModel = null)
+	{
+		base.BindingContext = viewModel;
+		NavigationService = Resolver.Resolve<INavigationService>();
+		PopupService = Resolver.Resolve<IPopupService>();
+
+		// BindingContext must be a BaseViewModel; constructing with the default null view model
+		// throws here.
+		BindingContext.LoadDataCompleted += LoadDataCompleted;
+	}
+
+	protected override void OnAppearing()
+	{
+		base.OnAppearing();
+		// Initialize runs on every appearance, including a return from another page, not just the
+		// first.
+		BindingContext.Initialize();
+	}
+
+	protected virtual void LoadDataCompleted(object sender, EventArgs e)
+	{
+
+	}
+
+	protected override bool OnBackButtonPressed()
+	{
+		BackButtonTapped(null, null);
+
+		// Returning true always cancels the system back action; leaving the page is decided by
+		// BackButtonTapped.
+		return true;
+	}
+
+	public virtual async void BackButtonTapped(object sender, EventArgs e)
+	{
+		if (await UserCanLeavePage())
+		{
+			await NavigationService.CloseActivePage();
+		}
+	}
+
+	public virtual async Task<bool> UserCanLeavePage()
+	{
+		await Task.CompletedTask;
+		return true;
+	}
+
+	public async void LoginToolbarItem_Clicked(object sender, EventArgs e)
+	{
+		// Only a Button sender is handled; it is disabled until navigation finishes so a double
+		// tap opens one login page.
+		var item = sender as Button;
+		item.IsEnabled = false;
+		try
+		{
+			await NavigationService.ShowPageEx<LoginPage>(false);
+		}
+		finally
+		{
+			item.IsEnabled = true;
+		}
+	}
+
+	internal INavigationService NavigationService { get; }
+	internal IPopupService PopupService { get; }
+
+	public new BaseViewModel BindingContext { get { return (BaseViewModel)base.BindingContext; } }
+}

@@ -1,0 +1,7 @@
+using Lantano.PELREVO.Mobile.ViewModels;
+
+namespace Lantano.PELREVO.Mobile.Views;
+
+public partial class MenuPage : BasePage<MenuViewModel>
+{
+}
