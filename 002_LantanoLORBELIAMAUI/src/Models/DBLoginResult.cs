@@ -16,5 +16,7 @@ namespace Lantano.LORBELIA.MAUI.Models
         public String Language { get; set; }
         public Int32 LanguageID { get; set; }
         public String LanguageCode { get; set; }
+        public bool IsForeman { get; set; }
+        public String ServiceSite { get; set; }
     }
 }

@@ -35,7 +35,7 @@ namespace Lantano.LORBELIA.MAUI.Models
             GroupID = groupID;
             LoadType = loadType;
             UseLocalBackup = useLocalBackup;
-            if(loadType!=DMSLoadType.NoExisting)
+            if(loadType!=DMSLoadType.DoNotLoad)
                 MainThread.BeginInvokeOnMainThread(async () => {  await LoadExistingFiles();  });
         }
 
@@ -63,7 +63,8 @@ namespace Lantano.LORBELIA.MAUI.Models
             var file =await  MediaPicker.PickPhotoAsync();
             if (file != null)
             {
-                byte[] data = (await file.OpenReadAsync()).ReadAllBytes();
+                // Read by its path: FileResult.OpenReadAsync is not implemented outside the platform builds.
+                byte[] data = File.ReadAllBytes(file.FullPath);
                 AddAttachment(Path.GetFileNameWithoutExtension(file.FileName), Path.GetExtension(file.FileName).Replace(".", ""), data);
             }
         }
@@ -98,7 +99,7 @@ namespace Lantano.LORBELIA.MAUI.Models
             }
             else
             {
-                if (LoadType != DMSLoadType.NoExisting)
+                if (LoadType != DMSLoadType.DoNotLoad)
                 {
                     DownloadFile(item);
                 }
@@ -328,7 +329,7 @@ namespace Lantano.LORBELIA.MAUI.Models
             {
                 if (FileData != null && FileData.Length > 0)
                     return "preview_on.png";
-                else if (DMS?.LoadType != DMSLoadType.NoExisting)
+                else if (DMS?.LoadType != DMSLoadType.DoNotLoad)
                     return "download.png";
                 else
                     return "preview_off.png";

@@ -28,6 +28,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         private bool initialized = false;
         private bool isBusy = false;
+        private bool loading = false;
         private string? backTaskIcon;
 
         // PDF printing progress
@@ -88,6 +89,10 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task Refresh()
         {
+            // A RefreshView bound to IsBusy runs RefreshCommand whenever IsBusy turns true: before
+            // the first load and while a load runs, that is not a refresh of its own.
+            if (!initialized || loading)
+                return;
             await InternalLoadData(false);
         }
 
@@ -95,6 +100,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         private async Task InternalLoadData(bool initializing)
         {
+            loading = true;
             IsBusy = true;
             try
             {
@@ -113,6 +119,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             }
             finally 
             {
+                loading = false;
                 IsBusy = false;
                 // Raised after both success and failure.
                 LoadDataCompleted?.Invoke(this, EventArgs.Empty);

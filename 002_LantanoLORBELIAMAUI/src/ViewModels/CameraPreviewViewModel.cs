@@ -1,4 +1,3 @@
-using Syncfusion.Maui.ImageEditor;
 using Lantano.LORBELIA.MAUI.Models;
 using System;
 using CommunityToolkit.Maui.Alerts;
@@ -77,7 +76,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task SavePicture()
         {
-            var fileName = dms.FileName + "." + dms.FileNameExt;
+            var fileName = dms.FileName + "." + dms.FileExt;
             // The stream stays open until SavePicture returns, which is after SaveAsync completes.
             using var stream = new MemoryStream(dms.FileData);
 

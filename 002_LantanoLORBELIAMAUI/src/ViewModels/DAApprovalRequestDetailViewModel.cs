@@ -29,7 +29,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
                 await LORBELIARestApi.CheckAccessibility();
             // No accessibility check on the first load; the approver list is loaded only for the
             // request passed in Prepare.
-            AuthorizingPersonList = await LORBELIARestApi.DAAuthorizingPersonGetList(ApprovalRequest.ID);
+            AuthorizingPersonList = await LORBELIARestApi.DAAuthorizingPersonGetList(ApprovalRequest.ID, null);
             OnPropertyChanged(nameof(AuthorizingPersonList));
         }
 
@@ -40,7 +40,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
         {
             // An empty history opens no page.
             if(list.Any())
-                await NavigationService.ShowPageEx<DAAuthHistoryPage>(Guid.NewGuid(), new() {{ "IEnumerable<DAAuthHistory>", list } });
+                await NavigationService.ShowPageEx<DAAuthHistoryPage>(Guid.NewGuid(), new Dictionary<string, object>() {{ "IEnumerable<DAAuthHistory>", list } });
         }
     }
 }

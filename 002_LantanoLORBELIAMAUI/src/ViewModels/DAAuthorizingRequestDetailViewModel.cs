@@ -65,7 +65,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
         {
             // Opens the history page only when there are entries.
             if(list.Any())
-                await NavigationService.ShowPageEx<DAAuthHistoryPage>(Guid.NewGuid(), new() { { "IEnumerable<DAAuthHistory>", list } });
+                await NavigationService.ShowPageEx<DAAuthHistoryPage>(Guid.NewGuid(), new Dictionary<string, object>() { { "IEnumerable<DAAuthHistory>", list } });
         }
 
         [RelayCommand]
@@ -74,7 +74,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             try
             {
                 await LORBELIARestApi.CheckAccessibility();
-                await NavigationService.ShowPageEx<DAApprovalRequestDetailPage>(Guid.NewGuid(), new() { { "DAApprovalRequest", request } });
+                await NavigationService.ShowPageEx<DAApprovalRequestDetailPage>(Guid.NewGuid(), new Dictionary<string, object>() { { "DAApprovalRequest", request } });
             }
             catch (Exception ex)
             {

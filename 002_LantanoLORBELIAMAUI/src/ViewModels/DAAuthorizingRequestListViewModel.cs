@@ -3,7 +3,6 @@ using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.Input;
 using System.Collections.ObjectModel;
 using Lantano.LORBELIA.MAUI.Models;
-using Lantano.LORBELIA.MAUI.Platforms;
 using Lantano.LORBELIA.MAUI.Views;
 using Syncfusion.Maui.ListView;
 

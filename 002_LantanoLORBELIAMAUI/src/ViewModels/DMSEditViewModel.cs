@@ -43,7 +43,7 @@ public partial class DMSEditViewModel : BaseViewModel
             // closes two pages instead of one.
             if (DMS.BackgroundTaskID != null)
             {
-                var navigation = App.Current!.Windows[0].Navigation;
+                var navigation = App.Current!.Windows[0].Page!.Navigation;
                 var page = navigation.NavigationStack[^1];
                 navigation.RemovePage(page);
                 await navigation.PopAsync();

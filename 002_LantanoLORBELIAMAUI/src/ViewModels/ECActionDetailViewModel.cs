@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using Lantano.LORBELIA.MAUI.Models;
-using Lantano.LORBELIA.MAUI.Platforms;
 using Lantano.LORBELIA.MAUI.Views;
 
 namespace Lantano.LORBELIA.MAUI.ViewModels;

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using CommunityToolkit.Mvvm.Input;
 using Lantano.LORBELIA.MAUI.Models;
-using Lantano.LORBELIA.MAUI.Platforms;
 using Lantano.LORBELIA.MAUI.Views;
 
 namespace Lantano.LORBELIA.MAUI.ViewModels;

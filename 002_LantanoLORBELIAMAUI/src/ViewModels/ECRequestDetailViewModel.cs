@@ -37,7 +37,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
             if (!initializing)
                 await LORBELIARestApi.CheckAccessibility();
 
-            ClaimAuthorizingPersonList = await LORBELIARestApi.ECAuthorizingPersonGetList(Item.ID);
+            ClaimAuthorizingPersonList = await LORBELIARestApi.ECAuthorizingPersonGetList(Item.ID, null);
             OnPropertyChanged(nameof(ClaimAuthorizingPersonList));
 
             RelatedObjectList = await LORBELIARestApi.ECRelatedObjectGetListByRequest(Item.ID);
@@ -75,7 +75,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
         [RelayCommand]
         private async Task AuthHistoryClicked(IEnumerable<ECAuthHistory> list) {
             if (list.Any()) {
-                await NavigationService.ShowPageEx<ECAuthHistoryPage>(Guid.NewGuid(), new Dictionary<string, object>() { { "ECAuthHistory", list } });
+                await NavigationService.ShowPageEx<ECAuthHistoryPage>(Guid.NewGuid(), new Dictionary<string, object>() { { "IEnumerable<ECAuthHistory>", list } });
             }
         }
 

@@ -42,7 +42,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
             OnPropertyChanged(nameof(RequestTypeList));
             OnPropertyChanged(nameof(RequestType));
 
-            ClaimAuthorizingPersonList = await LORBELIARestApi.ECAuthorizingPersonGetList(Item.ID);
+            ClaimAuthorizingPersonList = await LORBELIARestApi.ECAuthorizingPersonGetList(Item.ID, null);
             OnPropertyChanged(nameof(ClaimAuthorizingPersonList));
 
             RelatedObjectList = await LORBELIARestApi.ECRelatedObjectGetListByRequest(Item.ID);
@@ -77,7 +77,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
                 Item = await LORBELIARestApi.ECRequestGet(Item.ID);
                 OnPropertyChanged(nameof(Item));
 
-                ClaimAuthorizingPersonList = await LORBELIARestApi.ECAuthorizingPersonGetList(Item.ID);
+                ClaimAuthorizingPersonList = await LORBELIARestApi.ECAuthorizingPersonGetList(Item.ID, null);
                 OnPropertyChanged(nameof(ClaimAuthorizingPersonList));
             }
             catch (Exception ex) {

@@ -6,15 +6,15 @@ using System.Collections.ObjectModel;
 namespace Lantano.LORBELIA.MAUI.ViewModels {
     public partial class LGTruckLoadCheckListViewModel : BaseViewModel {
         /// <summary>
-        /// Rows whose gatehouse has a queued background task are marked as uploading; matching is
-        /// by GatehouseID, so every row sharing it is affected.
+        /// Rows whose gatehouse has a queued background task that has not finished are marked as
+        /// uploading; matching is by GatehouseID, so every row sharing it is affected.
         /// </summary>
         protected override async Task LoadData(bool initializing) {
             await LORBELIARestApi.CheckAccessibility();
 
             TruckLoadCheckItems = await LORBELIARestApi.LGTruckLoadCheckGetList();
 
-            foreach (BTBackgroundTask task in Global.BackgroundTaskList.Where(x => x is BTTruckLoadCheck)) {
+            foreach (BTBackgroundTask task in Global.BackgroundTaskList.Where(x => x is BTTruckLoadCheck && x.Status != BackgroundTaskStatus.Finished)) {
                 Guid loadInfoID = ((BTTruckLoadCheck)task).TruckLoadCheck.GatehouseID;
 
                 LGTruckLoadCheck? loadInfo = TruckLoadCheckItems.FirstOrDefault(p => p.GatehouseID == loadInfoID);

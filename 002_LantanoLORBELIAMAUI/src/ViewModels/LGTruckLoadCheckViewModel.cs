@@ -61,7 +61,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
                     Global.BackgroundTaskList.Remove(task);
 
                 // Using NavigationService here results in error "System.InvalidOperationException: 'Could not find a view ModelBinding Context.'"
-                INavigation? navigation = App.Current.Windows[0].Navigation;
+                INavigation? navigation = App.Current.Windows[0].Page!.Navigation;
                 Page? page = navigation.NavigationStack.LastOrDefault();
                 navigation.RemovePage(page);
                 await navigation.PopAsync();
@@ -104,7 +104,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
                 // If it is 'resend' request comming from LGTruckLoadCheckListPage (BackgroundTaskID != null),
                 // then remove the page from navigation stack and return to LGTruckLoadCheckListPage
                 if (TruckLoadCheck.BackgroundTaskID != null) {
-                    INavigation? navigation = App.Current.Windows[0].Navigation;
+                    INavigation? navigation = App.Current.Windows[0].Page!.Navigation;
                     Page? page = navigation.NavigationStack[^1];
                     navigation.RemovePage(page);
                     await navigation.PopAsync();

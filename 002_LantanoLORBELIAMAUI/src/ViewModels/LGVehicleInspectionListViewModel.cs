@@ -10,9 +10,9 @@ public partial class LGVehicleInspectionListViewModel : BaseViewModel
 
         VehicleInspectionItems = await LORBELIARestApi.LGVehicleInspectionGetList();
 
-        // Inspections already queued as background tasks are hidden from the server list, so an
-        // entry waiting to upload is not offered for a second recording.
-        foreach (var task in Global.BackgroundTaskList.Where(x => x is BTVehicleInspection))
+        // Inspections queued as background tasks are hidden from the server list until their task
+        // has finished, so an entry waiting to upload is not offered for a second recording.
+        foreach (var task in Global.BackgroundTaskList.Where(x => x is BTVehicleInspection && x.Status != BackgroundTaskStatus.Finished))
         {
             var taskVI = task as BTVehicleInspection;
 

@@ -84,7 +84,7 @@ public class LGVehicleInspectionViewModel : BaseViewModel
                 Global.BackgroundTaskList.Remove(btVehicleInspection);
             }
 
-            var navigation = App.Current.Windows[0].Navigation;
+            var navigation = App.Current.Windows[0].Page!.Navigation;
             // The top page is removed before the pop, so two pages leave the stack: this one and
             // the one beneath it.
             var thisPageToRemove = navigation.NavigationStack[navigation.NavigationStack.Count - 1];
@@ -135,7 +135,7 @@ public class LGVehicleInspectionViewModel : BaseViewModel
             // the list to refresh so it drops from view.
             if (VehicleInspection.BackgroundTaskID != null)
             {
-                var navigation = App.Current.Windows[0].Navigation;
+                var navigation = App.Current.Windows[0].Page!.Navigation;
                 var thisPageToRemove = navigation.NavigationStack[navigation.NavigationStack.Count - 1];
 
                 navigation.RemovePage(thisPageToRemove);

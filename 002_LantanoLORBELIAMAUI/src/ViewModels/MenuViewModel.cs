@@ -66,9 +66,9 @@ public class MenuViewModel : BaseViewModel
             else if (rights.HasRightTruckLoadCheck) await NavigationService.CloseActiveAndShowPageEx<LGTruckLoadCheckListPage>();
             else if (rights.HasRightProtectiveFoilConsumption) await NavigationService.CloseActiveAndShowPageEx<TMProtectiveFoilConsumptionPage>();
             else if (rights.HasRightDocumentApproval) await NavigationService.CloseActiveAndShowPageEx<DAAuthorizingRequestListPage>();
-            else if (rights.HasRightProductionControls) await NavigationService.CloseActiveAndShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new() { { "Module", Models.TMQC_Module.ProductionControl } });
-            else if (rights.HasRightFinalQualityChecklist) await NavigationService.CloseActiveAndShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new() { { "Module", Models.TMQC_Module.FinalQualityControl } });
-            else if (rights.HasRightAdditionalControls) await NavigationService.CloseActiveAndShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new() { { "Module", Models.TMQC_Module.AdditionalControl } });
+            else if (rights.HasRightProductionControls) await NavigationService.CloseActiveAndShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new() { { "Module", TMModules.ProductionControl } });
+            else if (rights.HasRightFinalQualityChecklist) await NavigationService.CloseActiveAndShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new() { { "Module", TMModules.FinalQualityChecklist } });
+            else if (rights.HasRightAdditionalControls) await NavigationService.CloseActiveAndShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new() { { "Module", TMModules.AdditionalControls } });
             else if (rights.HasRightMWProcessControl) await NavigationService.CloseActiveAndShowPageEx<TMMWProcessControlPage>();
         }
     }

@@ -11,6 +11,7 @@ public class PAApproveHistoryViewModel : BaseViewModel
     {
         // The key must match the string used by the opening page; a missing key throws.
         ItemList = (ObservableCollection<PAApproveHistory>)otherParams!["ObservableCollection<PAApproveHistory>"];
+        OnPropertyChanged(nameof(ItemList));
     }
 
     protected override Task LoadData(bool initializing)

@@ -55,7 +55,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             await LoadSalesman(string.IsNullOrEmpty(Settings.ProjectSalesman) ? null : Guid.Parse(Settings.ProjectSalesman), true);
             await LoadSpecifier(string.IsNullOrEmpty(Settings.ProjectSpecifier) ? null : Guid.Parse(Settings.ProjectSpecifier), true);
 
-            ProjectStatusList = await LORBELIARestApi.StatusGetRecordsByEntity(entParam: 8030, showBlank: true);
+            ProjectStatusList = await LORBELIARestApi.StatusGetRecordsByEntity(entity: 8030, useSortColumn: true);
             OnPropertyChanged(nameof(ProjectStatusList));
             ProjectSearch.Status = string.IsNullOrEmpty(Settings.ProjectStatus) ? null : ProjectStatusList?.FirstOrDefault(x => (x.ID == Guid.Parse(Settings.ProjectStatus)));
 
@@ -74,7 +74,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             {
                 salesmanTerritory = ProjectSearch.Territory?.ID;
 
-                ProjectSalesmanList = await LORBELIARestApi.SalesmanGetRecordsByTerritory(id: ProjectSearch.Territory?.ID);
+                ProjectSalesmanList = await LORBELIARestApi.SalesmanGetRecordsByTerritory(territoryID: ProjectSearch.Territory?.ID);
                 OnPropertyChanged(nameof(ProjectSalesmanList));
                 ProjectSearch.Salesman = ((id == null) ? null : ProjectSalesmanList?.FirstOrDefault(x => (x.ID == id)));
                 OnPropertyChanged(nameof(ProjectSearch));
@@ -87,7 +87,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             {
                 specifierTerritory = ProjectSearch.Territory?.ID;
 
-                ProjectSpecifierList = await LORBELIARestApi.SpecifierGetRecordsByTerritory(id: ProjectSearch.Territory?.ID);
+                ProjectSpecifierList = await LORBELIARestApi.SpecifierGetRecordsByTerritory(territoryID: ProjectSearch.Territory?.ID);
                 OnPropertyChanged(nameof(ProjectSpecifierList));
                 ProjectSearch.Specifier = ((id == null) ? null : ProjectSpecifierList?.FirstOrDefault(x => (x.ID == id)));
                 OnPropertyChanged(nameof(ProjectSearch));

@@ -48,8 +48,8 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             await GetStatusList(statusID: Quotation.StatusID);
 
             // Offers the current month plus the next 36 as "MM/yy", 37 entries in all; e.g. from
-            // March 2025 it runs "03/25" to "03/28". Entries are appended, so each reload adds
-            // another set.
+            // March 2025 it runs "03/25" to "03/28". The list is refilled on each reload.
+            EstDeliveryMonthList.Clear();
             foreach (string monthStr in Enumerable.Range(0, 36 + 1).Select(a => DateTime.Today.AddMonths(a)).Select(a => (a.ToString("MM") + "/" + a.ToString("yy"))))
                 EstDeliveryMonthList.Add(monthStr);
 
@@ -62,7 +62,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         private async Task GetStatusList(Guid? statusID)
         {
-            QuotationStatusList = await LORBELIARestApi.StatusGetRecordsByEntityWithRights(entParam: 8500, statusID: statusID, showBlank: true);
+            QuotationStatusList = await LORBELIARestApi.StatusGetRecordsByEntityWithRights(entity: 8500, currStatusID: statusID, useSortColumn: true);
             OnPropertyChanged(nameof(QuotationStatusList));
         }
 
@@ -184,7 +184,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
                         Quotation.IsKeyQuotation = parameter.NewBool;
                     }
 
-                    await LORBELIARestApi.QuotationEdit(id: quotationId, field: field, curText: curText, curDate: curDate, curGuid: curGuid, curBool: curBool);
+                    await LORBELIARestApi.QuotationEdit(quotationID: quotationId, fieldName: field, text: curText, date: curDate, guid: curGuid, truefalse: curBool);
                     // Reads back the new timestamp so the next edit passes the concurrency check.
                     Quotation.WhenUpdated = await LORBELIARestApi.EntityWhenUpdatedGet(quotationId);
 

@@ -43,8 +43,8 @@ public class TMMWProcessControlViewModel : BaseViewModel
     protected override async Task LoadData(bool initializing)
     {
         if (!initializing) await LORBELIARestApi.CheckAccessibility();
-        MWProcessControl.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)ModuleEnum.TMMWProcessControl);
-        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(MWProcessControl.Factory, (int)ModuleEnum.TMMWProcessControl);
+        MWProcessControl.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)TMModules.MWProcessControl);
+        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(MWProcessControl.Factory, (int)TMModules.MWProcessControl);
         OnPropertyChanged(nameof(OperatorList));
         // The current order's ID is passed so the selection can be kept if the refreshed list
         // still contains it.

@@ -21,8 +21,8 @@ public class TMMixheadExchangeViewModel : BaseViewModel
     protected override async Task LoadData(bool initializing)
     {
         if (!initializing) await LORBELIARestApi.CheckAccessibility();
-        MixheadExchange.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)ModuleEnum.TMMixheadExchange);
-        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(MixheadExchange.Factory, (int)ModuleEnum.TMMixheadExchange);
+        MixheadExchange.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)TMModules.Chemistry);
+        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(MixheadExchange.Factory, (int)TMModules.Chemistry);
         OnPropertyChanged(nameof(OperatorList));
         MixheadList = await LORBELIARestApi.TMMixheadTypeGetRecordsByFactory(MixheadExchange.Factory);
         OnPropertyChanged(nameof(MixheadList));

@@ -53,11 +53,11 @@ public class TMProtectiveFoilConsumptionViewModel : BaseViewModel
 
         // The factory must be known before operators, foils and orders are requested, as all three
         // are filtered by it.
-        FoilConsumption.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule(Module.ProtectiveFoil);
+        FoilConsumption.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)TMModules.ProtectiveFoilConsumption);
 
         await LoadProdOrder(FoilConsumption.ProdOrder?.ID);
 
-        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(FoilConsumption.Factory, Module.ProtectiveFoil);
+        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(FoilConsumption.Factory, (int)TMModules.ProtectiveFoilConsumption);
         OnPropertyChanged(nameof(OperatorList));
 
         ExtIntList = await LORBELIARestApi.InteriorExteriorGetRecords();

@@ -418,7 +418,7 @@ public class TMQualityCheckDetailEditViewModel : BaseViewModel
     {
         get
         {
-            return parameters.Module == 15;
+            return parameters?.Module == 15;
         }
     }
 
@@ -426,9 +426,9 @@ public class TMQualityCheckDetailEditViewModel : BaseViewModel
     {
         get
         {
-            if (parameters.Module == 1)
+            if (parameters?.Module == 1)
                 return "Production Control Detail";
-            if (parameters.Module == 6)
+            if (parameters?.Module == 6)
                 return "Final Quality Checklist Detail";
             else
                 return "Additional Control Detail";

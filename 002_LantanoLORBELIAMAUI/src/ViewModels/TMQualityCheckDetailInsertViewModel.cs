@@ -315,12 +315,12 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
         /// Any module other than the two named ones counts as the additional-control title in
         /// ModuleName, but only AdditionalControl itself switches the save rules.
         /// </summary>
-        public bool IsAdditionalControls => module == (int)ModuleType.AdditionalControl;
+        public bool IsAdditionalControls => module == (int)TMModules.AdditionalControls;
 
         public string ModuleName => module switch
         {
-            (int)ModuleType.ProductionControl => "New Production Control",
-            (int)ModuleType.FinalQualityChecklist => "New Final Quality Checklist",
+            (int)TMModules.ProductionControl => "New Production Control",
+            (int)TMModules.FinalQualityChecklist => "New Final Quality Checklist",
             _ => "New Additional Control"
         };
     }

@@ -103,8 +103,8 @@ public partial class TMQualityCheckListViewModel : BaseViewModel
 
     public string ModuleName => module switch
     {
-        (int)ModuleType.ProductionControl => "Production Control",
-        (int)ModuleType.FinalQualityChecklist => "Final Quality Checklist",
+        (int)TMModules.ProductionControl => "Production Control",
+        (int)TMModules.FinalQualityChecklist => "Final Quality Checklist",
         _ => "Additional Control"
     };
     /// <summary>

@@ -143,7 +143,7 @@ public class TMRipAndPanelViewModel : BaseViewModel
             }
 
             //remove page
-            var navigation = App.Current.Windows[0].Navigation;
+            var navigation = App.Current.Windows[0].Page!.Navigation;
             // Removing the top page and then popping leaves two pages; this assumes at least two
             // pages sit below the top one.
             var currentPage = navigation.NavigationStack[navigation.NavigationStack.Count - 1];
@@ -194,7 +194,7 @@ public class TMRipAndPanelViewModel : BaseViewModel
                 if (RipAndPanel.BackgroundTaskID != null)
                 {
                     //remove page
-                    var navigation = App.Current.Windows[0].Navigation;
+                    var navigation = App.Current.Windows[0].Page!.Navigation;
                     var currentPage = navigation.NavigationStack[navigation.NavigationStack.Count - 1];
 
                     navigation.RemovePage(currentPage);

@@ -1,5 +1,4 @@
 using CommunityToolkit.Mvvm.Input;
-using Lantano.LORBELIA.MAUI.Localization;
 using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.ViewModels;
 using Syncfusion.Maui.ListView;

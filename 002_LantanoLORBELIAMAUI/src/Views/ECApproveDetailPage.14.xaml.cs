@@ -1,7 +1,6 @@
 using Android.Media;
 using Lantano.LORBELIA.MAUI.ViewModels;
 using Lantano.LORBELIA.MAUI.Models;
-using Syncfusion.Maui.ImageEditor;
 using ZXing;
 using ZXing.Net.Maui;
 

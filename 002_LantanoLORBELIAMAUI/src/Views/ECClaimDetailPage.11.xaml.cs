@@ -5,7 +5,6 @@ using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.Services;
 using Lantano.LORBELIA.MAUI.ViewModels;
 using Microsoft.Maui.Controls;
-using Syncfusion.Maui.ImageEditor;
 using CommunityToolkit.Maui.Views;
 using Lantano.LORBELIA.MAUI.Controls;
 

@@ -3,7 +3,6 @@ using Lantano.LORBELIA.MAUI.Helpers;
 using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.Services;
 using Lantano.LORBELIA.MAUI.ViewModels;
-using Syncfusion.Maui.ImageEditor;
 
 namespace Lantano.LORBELIA.MAUI.Views;
 

@@ -120,15 +120,22 @@ public partial class ECClaimDetailPage : BasePage<ECClaimDetailViewModel>
         await BindingContext.CommunicationClicked(comm);
     }
 
-    /// <summary>
-    /// The refunded state is recognised by its icon file name, so renaming that icon changes which
-    /// page opens here.
-    /// </summary>
-    async void StatusEdit_Tapped(System.Object sender, TappedEventArgs e)
+    private async void btnEditStatus_Clicked(object sender, EventArgs e)
     {
-        if (BindingContext.BackTaskIcon == "icon_state_refunded.png")
-            await NavigationService.ShowPageEx<ECClaimActionStatusPage>(BindingContext.Claim.ID, true);
-        else
-            await NavigationService.ShowPageEx<ECClaimStatusSelectPage>(BindingContext.Claim.ID, true);
+        // The shared dictionary is cleared first so the popup sees only the current claim's
+        // status, not keys left by earlier popups.
+        Global.PopupDictionary.Clear();
+        Global.PopupDictionary.Add("StatusID", BindingContext.Claim!.StatusID);
+
+        var options = Global.DefaultPopupOptions;
+
+        // show EDIT STATUS popup
+        var result = await PopupService.ShowPopupAsync<PopupECEditStatusPage, Models.GuidRecord>(Navigation, options);
+
+        // A dismissed popup gives no ID, so nothing is posted and the status stays unchanged.
+        if (result.Result?.ID is not null)
+        {
+            await BindingContext.EditStatus(result.Result!);  // doing the post
+        }
     }
 }

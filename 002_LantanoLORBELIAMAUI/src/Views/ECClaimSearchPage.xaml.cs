@@ -73,7 +73,7 @@ public partial class ECClaimSearchPage : BasePage<ECClaimSearchViewModel>
     }
 
     /// <summary>
-    /// The search button is enabled only while IsSearchPending is true.
+    /// The search button is disabled while IsSearchPending is true, so a search runs only once.
     /// </summary>
     private async void SearchButton_Clicked(object sender, EventArgs e)
     {

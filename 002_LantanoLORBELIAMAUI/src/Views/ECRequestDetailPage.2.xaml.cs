@@ -1,6 +1,5 @@
 using Lantano.LORBELIA.MAUI.ViewModels;
 using Lantano.LORBELIA.MAUI.Models;
-using Syncfusion.Maui.ImageEditor;
 using ZXing;
 using ZXing.Net.Maui;
 

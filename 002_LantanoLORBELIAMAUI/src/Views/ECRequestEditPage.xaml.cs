@@ -10,6 +10,79 @@ namespace Lantano.LORBELIA.MAUI.Views
 {
     public partial class ECRequestEditPage : BasePage<ECRequestEditViewModel>
     {
+        public ECRequestEditPage(ECRequestEditViewModel viewModel) : base(viewModel)
+        {
+            InitializeComponent();
+        }
+
+        async void GenerateButton_Clicked(System.Object sender, System.EventArgs e)
+        {
+            await BindingContext.GenerateAuhorizingPersons();
+        }
+
+        /// <summary>
+        /// Offers the objects that a request can be related to and links the chosen one.
+        /// </summary>
+        async void AddRelatedObject_Clicked(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var objects = await BindingContext.LORBELIARestApi.GetGuidRecordsBySQl("SELECT id AS ID, type || ' ' || name AS Name FROM lb_ec_object ORDER BY type, name");
+                var choice = await DisplayActionSheetAsync("Related object", "Cancel", null, objects.Select(x => x.Name).ToArray());
+                var item = objects.FirstOrDefault(x => x.Name == choice);
+                if (item != null)
+                    await BindingContext.AddRelatedObject(item.ID);
+            }
+            catch (Exception ex)
+            {
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Asks for a part of the name, offers the persons found and links the chosen one.
+        /// </summary>
+        async void AddToBeInformed_Clicked(System.Object sender, System.EventArgs e)
+        {
+            try
+            {
+                var name = await DisplayPromptAsync("To be informed", "Name (or a part of it)");
+                if (name == null)
+                    return;
+                var persons = await BindingContext.LORBELIARestApi.ECPersonGetRecordsToBeInformedByName(name, BindingContext.Item.ID);
+                var choice = await DisplayActionSheetAsync("To be informed", "Cancel", null, persons.Select(x => x.Name).ToArray());
+                var person = persons.FirstOrDefault(x => x.Name == choice);
+                if (person != null)
+                    await BindingContext.AddToBeInformed(person.ID);
+            }
+            catch (Exception ex)
+            {
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
+        }
+
+        async void DeleteRelatedObject_Tapped(System.Object sender, Microsoft.Maui.Controls.TappedEventArgs e)
+        {
+            if (e.Parameter is ECRelatedObject item)
+                await BindingContext.DeleteRelatedObject(item);
+        }
+
+        async void DeleteToBeInformed_Tapped(System.Object sender, Microsoft.Maui.Controls.TappedEventArgs e)
+        {
+            if (e.Parameter is ECRelatedPerson person)
+                await BindingContext.DeleteToBeInformed(person);
+        }
+
+        async void CancelButton_Clicked(System.Object sender, System.EventArgs e)
+        {
+            await BindingContext.CancelButtonClicked();
+        }
+
+        async void SaveButton_Clicked(System.Object sender, System.EventArgs e)
+        {
+            await BindingContext.SaveButtonClicked();
+        }
+
         private DataTemplate CreateAuthorizingPersonTemplate()
         {
             // The factory runs once per row, so every person gets their own grid, image and

@@ -282,7 +282,7 @@ public partial class MenuPage : BasePage<MenuViewModel>
 			// Production controls, final inspection and additional inspections all open
 			// TMQualityCheckListPage. Only the "Module" value differs between them, so the key
 			// string and enum value here decide which list appears.
-			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMQualityCheckModuleType.ProductionControls } }, true);
+			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMModules.ProductionControl } }, true);
 		}
 		finally
 		{
@@ -297,7 +297,7 @@ public partial class MenuPage : BasePage<MenuViewModel>
 		try
 		{
 			// Same page as production controls, selected by the FinalInspection module value.
-			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMQualityCheckModuleType.FinalInspection } }, true);
+			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMModules.FinalQualityChecklist } }, true);
 		}
 		finally
 		{
@@ -313,7 +313,7 @@ public partial class MenuPage : BasePage<MenuViewModel>
 		{
 			// Same page as production controls, selected by the AdditionalInspections module
 			// value.
-			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMQualityCheckModuleType.AdditionalInspections } }, true);
+			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMModules.AdditionalControls } }, true);
 		}
 		finally
 		{

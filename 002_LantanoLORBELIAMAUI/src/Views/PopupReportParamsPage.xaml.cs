@@ -1,14 +1,36 @@
 using CommunityToolkit.Maui.Views;
 using Microsoft.Maui.Controls;
 using Lantano.LORBELIA.MAUI.Models;
+using Lantano.LORBELIA.MAUI.ViewModels;
 
 namespace Lantano.LORBELIA.MAUI.Views;
 
 public partial class PopupReportParamsPage : Popup<ReportParameters>
 {
-    public PopupReportParamsPage()
+    private ReportParametersViewModel _viewModel { get; set; }
+    public PopupReportParamsPage(ReportParametersViewModel viewModel)
     {
         InitializeComponent();
+        // Lookup parameters get the picker built below; the other templates are in the XAML.
+        ((ReportParametersTemplateSelector)Resources["TemplateSelector"]).IsLookupTemplate = CreateReportParameterTemplate();
+        _viewModel= viewModel;
+        // Bindings declared in the XAML resolve against this view model once it is the binding
+        // context.
+        this.BindingContext = viewModel;
+        // The report comes from the page that opens the popup, under "ReportParams".
+        _viewModel.Prepare(Guid.Empty, Global.PopupDictionary);
+        _viewModel.Initialize();
+    }
+
+    private async void Cancel_Clicked(object sender, EventArgs e)
+    {
+        // IsCancel tells the caller to print nothing.
+        await CloseAsync(new ReportParameters { IsCancel = true });
+    }
+
+    private async void Print_Clicked(object sender, EventArgs e)
+    {
+        await CloseAsync(_viewModel.GetReportParameters());
     }
 
     private DataTemplate CreateReportParameterTemplate()

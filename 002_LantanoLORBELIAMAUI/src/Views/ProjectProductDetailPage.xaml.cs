@@ -1,11 +1,6 @@
-using Syncfusion.Maui.ImageEditor;
-using Lantano.LORBELIA.MAUI.Extensions.Base;
 using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.Services;
-using Lantano.LORBELIA.MAUI.Utilities;
 using Lantano.LORBELIA.MAUI.ViewModels;
-using Lantano.LORBELIA.MAUI.Views.Base;
-using Lantano.LORBELIA.MAUI.Helpers;
 
 namespace Lantano.LORBELIA.MAUI.Views;
 

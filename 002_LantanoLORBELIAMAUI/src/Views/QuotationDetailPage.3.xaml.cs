@@ -1,5 +1,4 @@
 using Microsoft.Maui.Controls;
-using Syncfusion.Maui.ImageEditor;
 using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.ViewModels;
 

@@ -1,7 +1,6 @@
 using CommunityToolkit.Maui.Views;
 using Lantano.LORBELIA.MAUI.ViewModels;
 using Lantano.LORBELIA.MAUI.Models;
-using Lantano.LORBELIA.MAUI.Helpers;
 
 namespace Lantano.LORBELIA.MAUI.Views;
 
@@ -10,6 +9,25 @@ public partial class QuotationDetailPage : BasePage<QuotationDetailViewModel>
     public QuotationDetailPage(QuotationDetailViewModel viewModel) : base(viewModel)
     {
         InitializeComponent();
+
+        // Printing is offered only when the server can generate PDFs for the user.
+        if (!BindingContext.IsReportPrintPossible)
+            ToolbarItems.Remove(PrintToolbarItem);
+    }
+
+    /// <summary>
+    /// Asks for the report's parameters in the popup, then prints the quotation with them.
+    /// </summary>
+    private async void PrintToolbarItem_Clicked(object sender, EventArgs e)
+    {
+        Global.PopupDictionary.Clear();
+        Global.PopupDictionary.Add("ReportParams", BindingContext.ReportParams);
+
+        CommunityToolkit.Maui.Core.IPopupResult<ReportParameters> result = await PopupService.ShowPopupAsync<PopupReportParamsPage, ReportParameters>(Navigation, Global.DefaultPopupOptions);
+        if (result.Result.IsCancel == false)
+        {
+            await BindingContext.PrintPDF(result.Result);
+        }
     }
 
     private void ExpandColapse_Tapped(object sender, EventArgs e)

@@ -1,9 +1,6 @@
 using CommunityToolkit.Mvvm.Messaging;
-using Lantano.LORBELIA.MAUI.Helpers;
-using Lantano.LORBELIA.MAUI.Messages;
 using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.ViewModels;
-using PageResources = global::Lantano.LORBELIA.MAUI.Resources.Resources;
 
 namespace Lantano.LORBELIA.MAUI.Views;
 

@@ -98,7 +98,7 @@ namespace Lantano.LORBELIA.MAUI.Views
         private async void SaveButton_Clicked(
             object sender, EventArgs e)
         {
-            // Save is enabled only while the view model reports IsSavePending.
+            // Save is disabled while the view model reports IsSavePending.
             await BindingContext.SaveButtonClicked();
         }
 

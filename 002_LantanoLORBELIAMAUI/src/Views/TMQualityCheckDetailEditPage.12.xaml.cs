@@ -4,7 +4,6 @@ using Microsoft.Maui.Media;
 using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.ViewModels;
 using Syncfusion.Maui.Buttons;
-using Syncfusion.Maui.ImageEditor;
 
 namespace Lantano.LORBELIA.MAUI.Views;
 

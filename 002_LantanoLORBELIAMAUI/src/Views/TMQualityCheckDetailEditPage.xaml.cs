@@ -12,6 +12,88 @@ using Maui.NullableDateTimePicker;
 
 public partial class TMQualityCheckDetailEditPage : BasePage<TMQualityCheckDetailEditViewModel>
 {
+    /// <summary>
+    /// The view model comes in through the constructor and is handed to BasePage, which holds it
+    /// for the page.
+    /// </summary>
+    public TMQualityCheckDetailEditPage(ViewModels.TMQualityCheckDetailEditViewModel vm) : base(vm)
+    {
+        // Loads the XAML tree. The view model is passed to base first, so compiled bindings see it
+        // on first load.
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// The editors of a detail carry the detail's ID in ClassId; null when it is not bound yet.
+    /// </summary>
+    private static Guid? DetailID(object sender)
+        => Guid.TryParse((sender as Element)?.ClassId, out var id) ? id : null;
+
+    private void DetailEntry_Completed(object sender, EventArgs e)
+    {
+        BindingContext.CheckDetailValue(DetailID(sender));
+    }
+
+    private void DetailEntry_Unfocused(object sender, FocusEventArgs e)
+    {
+        BindingContext.CheckDetailValue(DetailID(sender));
+    }
+
+    private void DetailPicker_SelectedIndexChanged(object sender, EventArgs e)
+    {
+        BindingContext.CheckDetailValue(DetailID(sender));
+    }
+
+    private void DetailRadioButton_CheckedChanged(object sender, CheckedChangedEventArgs e)
+    {
+        if (e.Value)
+            BindingContext.CheckDetailValue(DetailID(sender));
+    }
+
+    /// <summary>
+    /// The picker shows the detail's date; a date picked or cleared there is handed to the view
+    /// model, which also turns it into the detail's value.
+    /// </summary>
+    private void DetailDateTimePicker_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+    {
+        if (e.PropertyName != NullableDateTimePicker.SelectedDateTimeProperty.PropertyName || sender is not NullableDateTimePicker picker)
+            return;
+
+        var id = DetailID(sender);
+        if (id != null && BindingContext.GetDetailDateTime(id) != picker.SelectedDateTime)
+            BindingContext.SetDetailDateTime(id, picker.SelectedDateTime);
+    }
+
+    private void DetailClear_Clicked(object sender, EventArgs e)
+    {
+        BindingContext.ClearDetailValue(DetailID(sender));
+    }
+
+    private void Header_Tapped(object sender, TappedEventArgs e)
+    {
+        BindingContext.IsHeaderExpanded = !BindingContext.IsHeaderExpanded;
+    }
+
+    private void CancelButton_Clicked(object sender, EventArgs e)
+    {
+        BindingContext.CancelButtonClicked();
+    }
+
+    private async void SaveButton_Clicked(object sender, EventArgs e)
+    {
+        await BindingContext.SaveButtonClicked();
+    }
+
+    private void CancelDetailButton_Clicked(object sender, EventArgs e)
+    {
+        BindingContext.CancelDetailButtonClicked();
+    }
+
+    private async void SaveDetailButton_Clicked(object sender, EventArgs e)
+    {
+        await BindingContext.SaveDetailButtonClicked();
+    }
+
     private View CreateQualityCheckFields()
     {
         var layout = new VerticalStackLayout();

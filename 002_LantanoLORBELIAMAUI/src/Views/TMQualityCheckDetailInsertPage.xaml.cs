@@ -1,6 +1,5 @@
 using CommunityToolkit.Maui.Core;
 using System;
-using Lantano.LORBELIA.MAUI.Controls;
 using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.ViewModels;
 

@@ -144,7 +144,7 @@ public partial class BlueBoxRuggliStockingViewModel : BaseViewModel, IRecipient<
         }
     }
 
-    public string InfoMessage => LocationCode == null ? AppRes.BlueBoxScanLocationInfoLabel : AppRes.BlueBoxScanBlueBoxInfoLabel;
+    public string InfoMessage => LocationCode == null ? AppRes.BlueBoxScanLocationInfoLabel : string.Format(AppRes.BlueBoxScanBlueBoxInfoLabel, LocationCode);
 
     [ObservableProperty]
     private string locationCode;

@@ -96,9 +96,9 @@ namespace Lantano.PELREVO.Mobile.ViewModels
             IsBusy = true;
             try
             {
-                // Weight must be positive and no more than the tub's stored weight. A null Weight
-                // fails both comparisons and falls through to the else branch.
-                if (Weight <= 0 || Weight > Tub.Weight)
+                // Weight must be positive and no more than the tub's stored weight; a missing
+                // Weight is refused too.
+                if (!(Weight > 0) || Weight > Tub.Weight)
                 {
                     await Global.ShowMessage(string.Format(AppRes.TubReturnBadWeight, Tub.Weight));
                     await Global.ErrorBeep();

@@ -13,7 +13,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
-using Lantano.PELREVO.Mobile.CustomElements;
 using System.Collections.Generic;
 
 namespace Lantano.PELREVO.Mobile.ViewModels

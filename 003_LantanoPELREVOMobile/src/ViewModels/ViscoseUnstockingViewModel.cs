@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using CommunityToolkit.Mvvm.Messaging;
-using Lantano.PELREVO.Mobile.Classes;
 using Lantano.PELREVO.Mobile.Code;
 using Lantano.PELREVO.Mobile.Messages;
 using Lantano.PELREVO.Mobile.Models;

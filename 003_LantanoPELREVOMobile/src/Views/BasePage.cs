@@ -72,3 +72,16 @@ public abstract class BasePage : ContentPage
 
 	public new BaseViewModel BindingContext { get { return (BaseViewModel)base.BindingContext; } }
 }
+
+public abstract class BasePage<TViewModel> : BasePage where TViewModel : BaseViewModel
+{
+	/// <summary>
+	/// Hides the base property to return the typed view model; the cast throws if another type
+	/// was assigned.
+	/// </summary>
+	public new TViewModel BindingContext => (TViewModel)base.BindingContext;
+
+	protected BasePage(TViewModel viewModel) : base(viewModel)
+	{
+	}
+}

@@ -2,9 +2,7 @@ using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.Messaging;
 using Lantano.PELREVO.Mobile.Messages;
 using Lantano.PELREVO.Mobile.Services;
-using Lantano.PELREVO.Mobile.Services.Interfaces;
 using Lantano.PELREVO.Mobile.ViewModels;
-using Lantano.PELREVO.Mobile.Views.Popups;
 using Lantano.PELREVO.Mobile.Models;
 
 namespace Lantano.PELREVO.Mobile.Views;

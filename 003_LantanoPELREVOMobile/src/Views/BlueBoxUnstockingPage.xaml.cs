@@ -1,8 +1,6 @@
 using CommunityToolkit.Maui.Core;
-using Lantano.PELREVO.Mobile.Constants;
 using Lantano.PELREVO.Mobile.Messages;
 using Lantano.PELREVO.Mobile.Resources;
-using Lantano.PELREVO.Mobile.Utint;
 using Lantano.PELREVO.Mobile.ViewModels;
 
 namespace Lantano.PELREVO.Mobile.Views;

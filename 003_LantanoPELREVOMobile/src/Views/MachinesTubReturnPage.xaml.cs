@@ -1,6 +1,5 @@
 using Lantano.PELREVO.Mobile.Messages;
 using Lantano.PELREVO.Mobile.Models;
-using Lantano.PELREVO.Mobile.Resources.Styles;
 using Lantano.PELREVO.Mobile.ViewModels;
 using CommunityToolkit.Maui.Core;
 

@@ -20,7 +20,7 @@ public partial class OtherMaterialBlockageOnMachinePage : BasePage<OtherMaterial
 
     private async void EnterCode_Clicked(object sender, EventArgs e)
     {
-        IPopupResult<EnterCodeParam> entercodeCodeResult = await PopupService.ShowPopupAsync<PopupEnterCodePage, EnterCodeParam>(Navigation, popupOptions: Global.DefaultPopupOptions);
+        IPopupResult<EnterCodeParam> entercodeCodeResult = await PopupService.ShowPopupAsync<PopupEnterCodePage, EnterCodeParam>(Navigation, options: Global.DefaultPopupOptions);
 
         // Cancelling the popup leaves the screen unchanged.
         if (!entercodeCodeResult.Result.IsCanceled)

@@ -5,7 +5,6 @@ using Lantano.PELREVO.Mobile.Models;
 using Lantano.PELREVO.Mobile.Resources;
 using Lantano.PELREVO.Mobile.Services;
 using Lantano.PELREVO.Mobile.ViewModels;
-using Lantano.PELREVO.Mobile.Views.Controls;
 
 namespace Lantano.PELREVO.Mobile.Views;
 

@@ -1,3 +1,4 @@
+using CommunityToolkit.Mvvm.Messaging;
 using Syncfusion.Maui.Buttons;
 using Lantano.PELREVO.Mobile.Code;
 using Lantano.PELREVO.Mobile.Messages;

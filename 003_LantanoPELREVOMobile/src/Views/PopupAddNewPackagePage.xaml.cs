@@ -50,7 +50,7 @@ public partial class PopupAddNewPackagePage : Popup<AddNewPackageParam>, IRecipi
 
         InitializeComponent();
 
-        Timer timer = new System.Timers.Timer(1000); // 1 sec
+        System.Timers.Timer timer = new System.Timers.Timer(1000); // 1 sec
         timer.Elapsed += OnCheckScanStatusTimedEvent;
         timer.AutoReset = true;
         timer.Enabled = true;

@@ -3,7 +3,6 @@ using CommunityToolkit.Maui.Core;
 using CommunityToolkit.Maui.Views;
 using Lantano.PELREVO.Mobile.Models;
 using Lantano.PELREVO.Mobile.Resources;
-using Lantano.PELREVO.Mobile.Utils;
 
 namespace Lantano.PELREVO.Mobile.Views;
 

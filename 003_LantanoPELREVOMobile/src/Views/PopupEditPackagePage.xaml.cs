@@ -10,7 +10,6 @@ using Microsoft.Maui.Controls.Xaml.Diagnostics;
 
 namespace Lantano.PELREVO.Mobile.Views;
 
-[XamlFilePath("Views\\PopupEditPackagePage.xaml")]
 [XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class PopupEditPackagePage : Popup<EditPackageParam>
 {

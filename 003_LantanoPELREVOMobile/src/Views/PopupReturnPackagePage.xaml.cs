@@ -33,7 +33,7 @@ public partial class PopupReturnPackagePage: Popup<EditPackageParam>
         // 12.5 show the warning and keep the popup open.
         if (Parameter.ReturnedWeight <= 0 || Parameter.ReturnedWeight > Parameter.Package.Weight)
         {
-            await Global.ShowMessage(string.Format(Resources.AppRes.BadClaimedWeight, Parameter.Package.Weight));
+            await Global.ShowMessage(string.Format(Lantano.PELREVO.Mobile.Resources.AppRes.BadClaimedWeight, Parameter.Package.Weight));
             await Global.ErrorBeep();
 
             return;

@@ -15,7 +15,7 @@ public partial class ViscoseReceiptPage : BasePage<ViewModels.ViscoseReceiptView
     /// </summary>
     public override async Task<bool> UserCanLeavePage()
     {
-        return await Code.Utils.DisplayQuestion(Resources.AppRes.StopLoadingBatchQuestion);
+        return await Code.Utils.DisplayQuestion(Lantano.PELREVO.Mobile.Resources.AppRes.StopLoadingBatchQuestion);
     }
 
     private async void EnterCode_Clicked(object sender, EventArgs e)

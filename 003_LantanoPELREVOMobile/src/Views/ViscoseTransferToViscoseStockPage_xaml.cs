@@ -15,7 +15,7 @@ namespace Lantano.PELREVO.Mobile.Views
 		/// Leaving the page needs the user to confirm the question; a false result keeps the page
 		/// open.
 		/// </summary>
-		public override Task<bool> UserCanLeavePage() => Code.Utils.DisplayQuestion(Resources.AppRes.StopLoadingBatchQuestion, null);
+		public override Task<bool> UserCanLeavePage() => Code.Utils.DisplayQuestion(Lantano.PELREVO.Mobile.Resources.AppRes.StopLoadingBatchQuestion, null);
 
 		/// <summary>
 		/// Manually entered codes go through the same Receive path as scanner DataWedge messages,

@@ -1,0 +1,7 @@
+namespace Lantano.PELREVO.Mobile.Models
+{
+    public class StockLocation : BaseModel
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Lantano.PELREVO.Mobile.Services;
+
+/// <summary>
+/// Hands out the app's services to code that is not built by the container (models, popups, base
+/// classes). Set once by MauiProgram through Extensions.UseResolver.
+/// </summary>
+public static class Resolver
+{
+    private static IServiceProvider serviceProvider;
+
+    internal static void Initialize(IServiceProvider provider) => serviceProvider = provider;
+
+    public static T Resolve<T>() => serviceProvider.GetRequiredService<T>();
+}

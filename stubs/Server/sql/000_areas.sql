@@ -1,0 +1,1 @@
+-- The tables and rows of each app area follow in the other files of this folder, in name order.

@@ -1,0 +1,67 @@
+using System.Net;
+using System.Net.Sockets;
+using Lantano.Server;
+using MauiHost;
+using Microsoft.AspNetCore.Builder;
+
+namespace Lantano.Tests;
+
+/// <summary>
+/// The server stand-in on a free loopback port with a fresh database, and a phone booted with an
+/// app against it. Every test of the apps runs in the one collection "apps", so only one app runs
+/// at a time (Application.Current is one per process).
+/// </summary>
+public sealed class ServerFixture : IDisposable
+{
+    public ServerFixture()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        Url = $"http://127.0.0.1:{port}";
+        App = ServerHost.Start(Url, NewFolder("server"));
+    }
+
+    public string Url { get; }
+    public WebApplication App { get; private set; }
+    public string Lorbelia => Url + "/lorbelia";
+    public string Pelrevo => Url + "/pelrevo";
+
+    /// <summary>Starts the server again on a fresh database.</summary>
+    public void Restart()
+    {
+        App.StopAsync().GetAwaiter().GetResult();
+        App = ServerHost.Start(Url, NewFolder("server"));
+    }
+
+    public static string NewFolder(string name) =>
+        Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "lantano-tests", name + "-" + Guid.NewGuid().ToString("N"))).FullName;
+
+    public void Dispose() => App.StopAsync().GetAwaiter().GetResult();
+}
+
+[CollectionDefinition("apps")]
+public class AppsCollection : ICollectionFixture<ServerFixture> { }
+
+public static class Phones
+{
+    public static Phone Boot(AppProfile profile, string? dataDir = null) =>
+        DeviceHost.Boot(profile, dataDir ?? ServerFixture.NewFolder(profile.Name.ToLowerInvariant()));
+
+    /// <summary>Types site, login and password on the login page and taps Login.</summary>
+    public static void LogIn(this Phone phone, string site, string login, string password)
+    {
+        phone.Render();
+        var entries = phone.Items.Where(i => i.Kind == ItemKind.Entry).ToList();
+        phone.Type(entries[0], site);
+        phone.Type(entries[1], login);
+        phone.Type(entries[2], password);
+        phone.Tap("Login");
+    }
+
+    /// <summary>The text of the dialog waiting for an answer.</summary>
+    public static string DialogText(this Phone phone) => phone.PendingDialog is { } d ? $"{d.Title}: {d.Message}" : "";
+
+    public static string Screen(this Phone phone) => phone.Render();
+}
