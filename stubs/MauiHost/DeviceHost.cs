@@ -26,6 +26,10 @@ public sealed class DeviceOptions
 
     /// <summary>The push token handed to the app at start (null: none).</summary>
     public string? PushToken { get; set; } = "mauihost-push-token";
+
+    /// <summary>The back end's address this phone was set up with (the apps' "service_site_rest"
+    /// preference), so that no call leaves the machine before the user types one (null: none).</summary>
+    public string? ServiceSite { get; set; }
 }
 
 /// <summary>The host refused a command: no such item, a disabled view, no dialog open, ...</summary>
@@ -146,6 +150,8 @@ public sealed class Phone : IDisposable
     {
         DispatcherProvider.SetCurrent(ui);
         Essentials.Install(DataDir, Profile.Name, Note, Files, ui);
+        if (options.ServiceSite is { } site && !Microsoft.Maui.Storage.Preferences.Default.ContainsKey("service_site_rest"))
+            Microsoft.Maui.Storage.Preferences.Default.Set("service_site_rest", site);
         HookToast();
         parts.PointScannerImportFolder(DataDir);
 

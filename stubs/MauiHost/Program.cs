@@ -23,15 +23,18 @@ const string Help = """
 string? appName = null;
 string? dataDir = null;
 string? scanner = null;
+string? site = null;
 for (var i = 0; i < args.Length; i++)
 {
     if (args[i] == "--data" && i + 1 < args.Length)
         dataDir = args[++i];
+    else if (args[i] == "--site" && i + 1 < args.Length)
+        site = args[++i];
     else if (args[i] == "--scanner" && i + 1 < args.Length)
         scanner = args[++i];
     else if (args[i] is "-h" or "--help")
     {
-        Console.WriteLine("usage: MauiHost lorbelia|pelrevo|PATH/App.dll [--data DIR] [--scanner camera|datawedge|none]");
+        Console.WriteLine("usage: MauiHost lorbelia|pelrevo|PATH/App.dll [--data DIR] [--site URL] [--scanner camera|datawedge|none]");
         Console.WriteLine(Help);
         return 0;
     }
@@ -40,7 +43,7 @@ for (var i = 0; i < args.Length; i++)
 }
 if (appName is null)
 {
-    Console.Error.WriteLine("usage: MauiHost lorbelia|pelrevo|PATH/App.dll [--data DIR] [--scanner camera|datawedge|none]");
+    Console.Error.WriteLine("usage: MauiHost lorbelia|pelrevo|PATH/App.dll [--data DIR] [--site URL] [--scanner camera|datawedge|none]");
     return 2;
 }
 
@@ -62,7 +65,7 @@ Console.WriteLine($"MauiHost: a stand-in phone running {profile.Name}; data in {
 Phone phone;
 try
 {
-    phone = DeviceHost.Boot(profile, dataDir);
+    phone = DeviceHost.Boot(profile, dataDir, new DeviceOptions { ServiceSite = site });
 }
 catch (Exception e)
 {

@@ -20,8 +20,11 @@ public sealed class ServerFixture : IDisposable
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
         Url = $"http://127.0.0.1:{port}";
+        Current = this;
         App = ServerHost.Start(Url, NewFolder("server"));
     }
+
+    public static ServerFixture? Current { get; private set; }
 
     public string Url { get; }
     public WebApplication App { get; private set; }
@@ -46,8 +49,10 @@ public class AppsCollection : ICollectionFixture<ServerFixture> { }
 
 public static class Phones
 {
+    /// <summary>A phone set up with the server stand-in's address, so no call leaves the machine.</summary>
     public static Phone Boot(AppProfile profile, string? dataDir = null) =>
-        DeviceHost.Boot(profile, dataDir ?? ServerFixture.NewFolder(profile.Name.ToLowerInvariant()));
+        DeviceHost.Boot(profile, dataDir ?? ServerFixture.NewFolder(profile.Name.ToLowerInvariant()),
+            new DeviceOptions { ServiceSite = ServerFixture.Current?.Url + (profile == AppProfile.Pelrevo ? "/pelrevo" : "/lorbelia") });
 
     /// <summary>Types site, login and password on the login page and taps Login.</summary>
     public static void LogIn(this Phone phone, string site, string login, string password)
