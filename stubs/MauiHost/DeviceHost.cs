@@ -47,6 +47,8 @@ public static class DeviceHost
     {
         profile ??= new AppProfile { Name = "App", MauiProgram = create.Method.DeclaringType?.AssemblyQualifiedName ?? "" };
         UiThread.Instance.ForgetAsyncOperations();
+        // A new phone: what apps booted earlier in this process registered for messages is gone with them.
+        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
         var phone = new Phone(UiThread.Instance, Path.GetFullPath(dataDir), profile, options ?? new DeviceOptions());
         phone.Start(create);
         return phone;
@@ -183,7 +185,11 @@ public sealed class Phone : IDisposable
         subscribe.Invoke(alertManager, null);
         // MAUI drops the alert subscription when the window's page is replaced (an app that resets
         // its page, e.g. for a new culture); a phone keeps showing alerts, so subscribe again.
-        Window.PropertyChanged += (_, e) => { if (e.PropertyName == nameof(Window.Page)) subscribe.Invoke(alertManager, null); };
+        Window.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName == nameof(Window.Page))
+                ui.Post(() => subscribe.Invoke(alertManager, null));
+        };
         EnablePages();
 
         IWindow window = Window;
@@ -215,6 +221,11 @@ public sealed class Phone : IDisposable
         toastHandler = new EventHandler<string>((_, text) => Note($"toast: {text}"));
         toastEvent.AddEventHandler(null, toastHandler);
     }
+
+    /// <summary>A popup or picker page on top waits for the user, like an alert.</summary>
+    bool PopupWaits() =>
+        Window?.Page?.Navigation.ModalStack.LastOrDefault() is { } top
+        && (top.GetType().Name is "PopupPage" or "NullableDateTimePickerPage");
 
     /// <summary>Shown pages are attached to the platform: their alerts may be shown.</summary>
     bool EnablePages()
@@ -249,7 +260,7 @@ public sealed class Phone : IDisposable
         for (var round = 0; round < 10; round++)
         {
             settled = ui.WaitQuiet(options.Quiet, options.BusyQuiet, options.Cap,
-                () => dialogs.Current is not null || Files.Current is not null);
+                () => dialogs.Current is not null || Files.Current is not null || ui.Invoke(PopupWaits, false));
             var attached = ui.Invoke(() => EnablePages() | parts.AttachCameras(Screen.TopPage(Window)), false);
             if (!attached)
                 break;

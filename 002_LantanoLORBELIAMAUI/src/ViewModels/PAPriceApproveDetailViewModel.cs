@@ -31,6 +31,8 @@ public partial class PAPriceApproveDetailViewModel : BaseViewModel
 
         // Raised last, so bindings on the approval see the lists already filled.
         OnPropertyChanged("PriceApprove");
+        OnPropertyChanged("IsAuthPending");
+        OnPropertyChanged("BtnOpacity");
     }
 
     [RelayCommand]
@@ -143,7 +145,7 @@ public partial class PAPriceApproveDetailViewModel : BaseViewModel
     public bool IsAuthPending
     {
         // Only status "W" counts as waiting; "A", "R" or anything else disables the actions.
-        get => PriceApprove.ResponseStatus == "W";
+        get => PriceApprove?.ResponseStatus == "W";
     }
 
     public string BtnOpacity
