@@ -41,7 +41,7 @@ public static class PelrevoOtherMaterial
         h["OtherMaterialPickingMaterialsGetList"] = OtherMaterialPickingMaterialsGetList;
         h["OtherMaterialPickingMachinesGetList"] = OtherMaterialPickingMachinesGetList;
         h["OtherMaterialPickingPreparedGetList"] = async ctx =>
-            (await ctx.Rows(PreparedSelect + "WHERE p.picking_id = $picking AND p.material_id = $material ORDER BY p.prepared_at, p.id",
+            (await ctx.Rows(PreparedSelect + "WHERE p.picking_id = $picking AND p.material_id = $material ORDER BY p.prepared_at, p.rowid",
                 ("$picking", ctx.Arg<Guid>("pickingID").ToString()), ("$material", ctx.Arg<Guid>("materialID").ToString())))
             .Select(PreparedJson).ToList();
         h["OtherMaterialPickingAddToPrepared"] = OtherMaterialPickingAddToPrepared;
@@ -50,7 +50,7 @@ public static class PelrevoOtherMaterial
             (await ctx.Rows(
                 "SELECT p.*, u.id AS pickup_id, u.machine_id, u.note AS pickup_note, m.name AS machine FROM pv_picking_pickup u " +
                 "JOIN pv_picking_prepared p ON p.id = u.prepared_id JOIN pv_machine m ON m.id = u.machine_id " +
-                "WHERE p.picking_id = $picking AND p.material_id = $material AND u.machine_id = $machine ORDER BY u.picked_at, u.id",
+                "WHERE p.picking_id = $picking AND p.material_id = $material AND u.machine_id = $machine ORDER BY u.picked_at, u.rowid",
                 ("$picking", ctx.Arg<Guid>("pickingID").ToString()), ("$material", ctx.Arg<Guid>("materialID").ToString()),
                 ("$machine", ctx.Arg<Guid>("machineID").ToString())))
             .Select(r => new
@@ -217,7 +217,7 @@ public static class PelrevoOtherMaterial
         if (string.IsNullOrEmpty(item.Barcode)) return Refused("Scan the material code.");
         object? prepared = await ctx.Scalar(
             "SELECT p.id FROM pv_picking_prepared p LEFT JOIN pv_picking_pickup u ON u.prepared_id = p.id " +
-            "WHERE p.picking_id = $picking AND p.material_id = $material AND p.barcode = $barcode AND u.id IS NULL ORDER BY p.prepared_at, p.id LIMIT 1",
+            "WHERE p.picking_id = $picking AND p.material_id = $material AND p.barcode = $barcode AND u.id IS NULL ORDER BY p.prepared_at, p.rowid LIMIT 1",
             ("$picking", item.PickingID.ToString()), ("$material", item.MaterialID.ToString()), ("$barcode", item.Barcode));
         if (prepared == null) return Refused($"Material {item.Barcode} is not prepared for this picking.");
         await ctx.Exec(

@@ -115,7 +115,25 @@ public class SfListView : ContentView
             Rebuild();
     }
 
-    private void OnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e) => Rebuild();
+    private bool rebuildPending;
+
+    /// <summary>A list filled item by item is built again once, after the changes of this turn.</summary>
+    private void OnCollectionChanged(object? sender, NotifyCollectionChangedEventArgs e)
+    {
+        if (Dispatcher is null)
+        {
+            Rebuild();
+            return;
+        }
+        if (rebuildPending)
+            return;
+        rebuildPending = true;
+        Dispatcher.Dispatch(() =>
+        {
+            rebuildPending = false;
+            Rebuild();
+        });
+    }
 
     private void Rebuild()
     {
