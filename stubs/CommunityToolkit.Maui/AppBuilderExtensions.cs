@@ -1,5 +1,4 @@
-// Stand-in for CommunityToolkit.Maui's UseMauiCommunityToolkit, Options, DefaultPopupSettings and
-// AddTransientPopup.
+// Stand-in for CommunityToolkit.Maui's UseMauiCommunityToolkit, Options and DefaultPopupSettings.
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
@@ -16,11 +15,6 @@ public static class AppBuilderExtensions
         builder.Services.AddSingleton<IPopupService, PopupService>();
         return builder;
     }
-
-    /// <summary>Registers a popup view so IPopupService can create it.</summary>
-    public static IServiceCollection AddTransientPopup<TPopupView>(this IServiceCollection services)
-        where TPopupView : View
-        => services.AddTransient<TPopupView>();
 }
 
 public class Options

@@ -49,12 +49,48 @@ public class AppsCollection : ICollectionFixture<ServerFixture> { }
 
 public static class Phones
 {
-    /// <summary>A phone set up with the server stand-in's address, so no call leaves the machine.</summary>
-    public static Phone Boot(AppProfile profile, string? dataDir = null) =>
-        DeviceHost.Boot(profile, dataDir ?? ServerFixture.NewFolder(profile.Name.ToLowerInvariant()),
-            new DeviceOptions { ServiceSite = ServerFixture.Current?.Url + (profile == AppProfile.Pelrevo ? "/pelrevo" : "/lorbelia") });
+    static readonly Dictionary<(string App, string User), string> loggedInDataDirs = [];
 
-    /// <summary>Types site, login and password on the login page and taps Login.</summary>
+    /// <summary>A phone set up with the server stand-in's address, so no call leaves the machine.</summary>
+    public static Phone Boot(AppProfile profile, string? dataDir = null, DeviceOptions? options = null)
+    {
+        options ??= new DeviceOptions();
+        options.ServiceSite ??= ServerFixture.Current?.Url + (profile == AppProfile.Pelrevo ? "/pelrevo" : "/lorbelia");
+        return DeviceHost.Boot(profile, dataDir ?? ServerFixture.NewFolder(profile.Name.ToLowerInvariant()), options);
+    }
+
+    /// <summary>
+    /// A phone on a copy of the data folder where <paramref name="user"/> (whose password is the
+    /// login) logged in once in this test run, so it starts where a stored user starts, without the
+    /// login's round trips.
+    /// </summary>
+    public static Phone LoggedIn(AppProfile profile, string user, DeviceOptions? options = null)
+    {
+        lock (loggedInDataDirs)
+        {
+            if (!loggedInDataDirs.TryGetValue((profile.Name, user), out var loggedIn))
+            {
+                loggedIn = ServerFixture.NewFolder(profile.Name.ToLowerInvariant());
+                using (var phone = Boot(profile, loggedIn))
+                {
+                    phone.LogIn(ServerFixture.Current!.Url + (profile == AppProfile.Pelrevo ? "/pelrevo" : "/lorbelia"), user, user);
+                    while (phone.PendingDialog is not null)
+                        phone.Answer("ok");
+                }
+                loggedInDataDirs[(profile.Name, user)] = loggedIn;
+            }
+            var copy = ServerFixture.NewFolder(profile.Name.ToLowerInvariant());
+            foreach (var file in Directory.GetFiles(loggedIn, "*", SearchOption.AllDirectories))
+            {
+                var target = Path.Combine(copy, Path.GetRelativePath(loggedIn, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target)!);
+                File.Copy(file, target);
+            }
+            return Boot(profile, copy, options);
+        }
+    }
+
+    /// <summary>Types site, login and password on the login page and taps its Login button.</summary>
     public static void LogIn(this Phone phone, string site, string login, string password)
     {
         phone.Render();
@@ -62,7 +98,7 @@ public static class Phones
         phone.Type(entries[0], site);
         phone.Type(entries[1], login);
         phone.Type(entries[2], password);
-        phone.Tap("Login");
+        phone.Tap(phone.Items.First(i => i.Kind == ItemKind.Button && i.Text == "button Login"));
     }
 
     /// <summary>The text of the dialog waiting for an answer.</summary>

@@ -12,7 +12,7 @@ public class LorbeliaClaimsTests(ServerFixture server)
 {
     Phone ClaimSearch()
     {
-        var phone = LorbeliaUser.AtTheMenu(server);
+        var phone = LorbeliaUser.AtTheMenu();
         phone.Screen();
         phone.Tap("Claim Search");
         Assert.IsType<ECClaimSearchPage>(phone.CurrentPage);

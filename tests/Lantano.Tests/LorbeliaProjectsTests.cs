@@ -20,7 +20,7 @@ public class LorbeliaProjectsTests(ServerFixture server)
 
     Phone Open(string menuEntry, string user = "admin")
     {
-        var phone = LorbeliaUser.AtTheMenu(server, user);
+        var phone = LorbeliaUser.AtTheMenu(user);
         phone.Screen();
         phone.Tap(menuEntry);
         return phone;
@@ -356,37 +356,10 @@ public class LorbeliaProjectsTests(ServerFixture server)
 /// <summary>LORBELIA phones of a user who logged in earlier: they start at the menu.</summary>
 static class LorbeliaUser
 {
-    static readonly Dictionary<string, string> dataDirs = [];
-
-    /// <summary>
-    /// A phone on a copy of the data folder where <paramref name="user"/> (whose password is the
-    /// login) logged in once, so it boots to the menu without the login's round trips.
-    /// </summary>
-    public static Phone AtTheMenu(ServerFixture server, string user = "admin")
+    public static Phone AtTheMenu(string user = "admin")
     {
-        lock (dataDirs)
-        {
-            if (!dataDirs.TryGetValue(user, out var loggedIn))
-            {
-                loggedIn = ServerFixture.NewFolder("lorbelia");
-                using (var phone = Phones.Boot(AppProfile.Lorbelia, loggedIn))
-                {
-                    phone.LogIn(server.Lorbelia, user, user);
-                    while (phone.PendingDialog is not null)
-                        phone.Answer("ok");
-                }
-                dataDirs[user] = loggedIn;
-            }
-            var copy = ServerFixture.NewFolder("lorbelia");
-            foreach (var file in Directory.GetFiles(loggedIn, "*", SearchOption.AllDirectories))
-            {
-                var target = Path.Combine(copy, Path.GetRelativePath(loggedIn, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-                File.Copy(file, target);
-            }
-            var atMenu = Phones.Boot(AppProfile.Lorbelia, copy);
-            Assert.IsType<MenuPage>(atMenu.CurrentPage);
-            return atMenu;
-        }
+        var atMenu = Phones.LoggedIn(AppProfile.Lorbelia, user);
+        Assert.IsType<MenuPage>(atMenu.CurrentPage);
+        return atMenu;
     }
 }

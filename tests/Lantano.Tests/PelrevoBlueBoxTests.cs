@@ -15,30 +15,8 @@ namespace Lantano.Tests;
 [Collection("apps")]
 public class PelrevoBlueBoxTests(ServerFixture server)
 {
-    static string? foremanDataDir;
-
     /// <summary>A phone where the foreman logged in earlier (a copy of that data folder), on the menu.</summary>
-    Phone ForemanAtTheMenu(DeviceOptions? options)
-    {
-        if (foremanDataDir is null)
-        {
-            var dir = ServerFixture.NewFolder("pelrevo");
-            using (var phone = PelrevoPhones.Boot(dir))
-            {
-                phone.EnterLogin(server.Pelrevo, "foreman", "foreman");
-                phone.Answer("ok");
-            }
-            foremanDataDir = dir;
-        }
-        var copy = ServerFixture.NewFolder("pelrevo");
-        foreach (var file in Directory.GetFiles(foremanDataDir, "*", SearchOption.AllDirectories))
-        {
-            var target = Path.Combine(copy, Path.GetRelativePath(foremanDataDir, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-            File.Copy(file, target);
-        }
-        return PelrevoPhones.Boot(copy, options);
-    }
+    Phone ForemanAtTheMenu(DeviceOptions? options) => Phones.LoggedIn(AppProfile.Pelrevo, "foreman", options);
 
     /// <summary>The foreman's phone on the blue box screen of that menu entry.</summary>
     Phone OnScreen(string entry, DeviceOptions? options = null)

@@ -11,30 +11,8 @@ namespace Lantano.Tests;
 [Collection("apps")]
 public class PelrevoMachinesTests(ServerFixture server)
 {
-    static string? foremanDataDir;
-
     /// <summary>A phone where the foreman logged in earlier (a copy of that data folder), on the menu.</summary>
-    Phone ForemanAtTheMenu()
-    {
-        if (foremanDataDir is null)
-        {
-            var dir = ServerFixture.NewFolder("pelrevo");
-            using (var phone = Phones.Boot(AppProfile.Pelrevo, dir))
-            {
-                phone.EnterLogin(server.Pelrevo, "foreman", "foreman");
-                phone.Answer("ok");
-            }
-            foremanDataDir = dir;
-        }
-        var copy = ServerFixture.NewFolder("pelrevo");
-        foreach (var file in Directory.GetFiles(foremanDataDir, "*", SearchOption.AllDirectories))
-        {
-            var target = Path.Combine(copy, Path.GetRelativePath(foremanDataDir, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-            File.Copy(file, target);
-        }
-        return Phones.Boot(AppProfile.Pelrevo, copy);
-    }
+    Phone ForemanAtTheMenu() => Phones.LoggedIn(AppProfile.Pelrevo, "foreman");
 
     /// <summary>The foreman's phone on the screen of that entry of that menu group.</summary>
     Phone OnScreen(string group, string entry)

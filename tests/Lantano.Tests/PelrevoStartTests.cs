@@ -49,7 +49,7 @@ public class PelrevoStartTests(ServerFixture server)
         using var phone = PelrevoPhones.Boot();
         Assert.IsType<LoginPage>(phone.CurrentPage);
 
-        phone.EnterLogin(server.Pelrevo, "foreman", "foreman");
+        phone.LogIn(server.Pelrevo, "foreman", "foreman");
         Assert.Equal(("Information", string.Format(AppRes.UserConnected, "Foreman")), (phone.PendingDialog?.Title, phone.PendingDialog?.Message));
         phone.Answer("ok");
 
@@ -74,7 +74,7 @@ public class PelrevoStartTests(ServerFixture server)
             ("nomobile", "nomobile", AppRes.LoginErrSecurity),
         })
         {
-            phone.EnterLogin(server.Pelrevo, login, password);
+            phone.LogIn(server.Pelrevo, login, password);
             Assert.Equal((login, "Error", message), (login, phone.PendingDialog?.Title, phone.PendingDialog?.Message));
             phone.Answer("ok");
             Assert.IsType<LoginPage>(phone.CurrentPage);
@@ -182,7 +182,7 @@ public class PelrevoStartTests(ServerFixture server)
             var workerDir = ServerFixture.NewFolder("pelrevo");
             using (var worker = PelrevoPhones.Boot(workerDir))
             {
-                worker.EnterLogin(server.Pelrevo, "worker", "worker");
+                worker.LogIn(server.Pelrevo, "worker", "worker");
                 worker.Answer("ok");
                 Assert.IsType<MenuPage>(worker.CurrentPage);
                 // A worker is no foreman and sees only the entries of the worker's rights.
@@ -191,7 +191,7 @@ public class PelrevoStartTests(ServerFixture server)
 
             using (var foreman = PelrevoPhones.Boot())
             {
-                foreman.EnterLogin(server.Pelrevo, "foreman", "foreman");
+                foreman.LogIn(server.Pelrevo, "foreman", "foreman");
                 foreman.Answer("ok");
                 foreman.Screen();
                 foreman.Tap("tap: Foreman");
@@ -221,7 +221,7 @@ public class PelrevoStartTests(ServerFixture server)
         dataDir ??= ServerFixture.NewFolder("pelrevo");
         using (var phone = PelrevoPhones.Boot(dataDir))
         {
-            phone.EnterLogin(server.Pelrevo, login, password);
+            phone.LogIn(server.Pelrevo, login, password);
             phone.Answer("ok");
         }
         return PelrevoPhones.Boot(dataDir);
@@ -230,27 +230,8 @@ public class PelrevoStartTests(ServerFixture server)
 
 public static class PelrevoPhones
 {
-    /// <summary>
-    /// Boots PELREVO as a new app process would start: with nothing on the app-wide messenger. The
-    /// phones of earlier tests ran in this process, and a view model left on a scanning screen when its
-    /// phone was put away (it never got Disappearing) would take this phone's scans as well.
-    /// </summary>
-    public static Phone Boot(string? dataDir = null, DeviceOptions? options = null)
-    {
-        CommunityToolkit.Mvvm.Messaging.WeakReferenceMessenger.Default.Reset();
-        return DeviceHost.Boot(AppProfile.Pelrevo, dataDir ?? ServerFixture.NewFolder("pelrevo"), options);
-    }
-
-    /// <summary>Types site, login and password on PELREVO's login page and taps its Login button.</summary>
-    public static void EnterLogin(this Phone phone, string site, string login, string password)
-    {
-        phone.Screen();
-        var entries = phone.Items.Where(i => i.Kind == ItemKind.Entry).ToList();
-        phone.Type(entries[0], site);
-        phone.Type(entries[1], login);
-        phone.Type(entries[2], password);
-        phone.Tap(phone.Items.First(i => i.Kind == ItemKind.Button && i.Text == "button Login"));
-    }
+    public static Phone Boot(string? dataDir = null, DeviceOptions? options = null) =>
+        Phones.Boot(AppProfile.Pelrevo, dataDir, options);
 
     /// <summary>The popup shown over the page, if any.</summary>
     public static object? TopPopup(this Phone phone) => phone.CurrentPage is CommunityToolkit.Maui.Views.PopupPage page ? page.Popup : null;

@@ -15,30 +15,8 @@ namespace Lantano.Tests;
 [Collection("apps")]
 public class PelrevoViscoseTests(ServerFixture server)
 {
-    static string? foremanDataDir;
-
     /// <summary>A phone where the foreman logged in earlier (a copy of that data folder), on the menu.</summary>
-    Phone ForemanAtTheMenu()
-    {
-        if (foremanDataDir is null)
-        {
-            var dir = ServerFixture.NewFolder("pelrevo");
-            using (var phone = PelrevoPhones.Boot(dir))
-            {
-                phone.EnterLogin(server.Pelrevo, "foreman", "foreman");
-                phone.Answer("ok");
-            }
-            foremanDataDir = dir;
-        }
-        var copy = ServerFixture.NewFolder("pelrevo");
-        foreach (var file in Directory.GetFiles(foremanDataDir, "*", SearchOption.AllDirectories))
-        {
-            var target = Path.Combine(copy, Path.GetRelativePath(foremanDataDir, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(target)!);
-            File.Copy(file, target);
-        }
-        return PelrevoPhones.Boot(copy);
-    }
+    Phone ForemanAtTheMenu() => Phones.LoggedIn(AppProfile.Pelrevo, "foreman");
 
     /// <summary>The foreman's phone on the viscose screen of that menu entry, on a fresh database.</summary>
     Phone OnScreen(string entry)
