@@ -49,6 +49,10 @@ public sealed class AppProfile
     /// <summary>"Namespace.Type.Method(string)": where the push service hands over its token (once at start).</summary>
     public string? PushTokenMethod { get; init; }
 
+    /// <summary>The app's preference (key) where its platform push service stores the token; the host
+    /// stores its token there (before the app starts).</summary>
+    public string? PushTokenPreference { get; init; }
+
     public static AppProfile Lorbelia { get; } = new()
     {
         Name = "LORBELIA",
@@ -69,6 +73,7 @@ public sealed class AppProfile
         ScanMessage = "Lantano.PELREVO.Mobile.Messages.DataWedgeMessage, Lantano.PELREVO.Mobile",
         ScanProfileService = "Lantano.PELREVO.Mobile.Services.DataWedgeService, Lantano.PELREVO.Mobile",
         ScanImportFolderPreference = "datawedge_import_folder",
+        PushTokenPreference = "cm_token",
     };
 
     /// <summary>A profile by name ("lorbelia", "pelrevo"), or for an app assembly given by its path (.dll):
@@ -114,7 +119,7 @@ public sealed class AppProfile
         ScanProfileService = ScanProfileService, ScanImportFolderPreference = ScanImportFolderPreference,
         StartBackgroundTaskMessage = StartBackgroundTaskMessage,
         StopBackgroundTaskMessage = StopBackgroundTaskMessage, BackgroundTaskRunner = BackgroundTaskRunner,
-        PushTokenMethod = PushTokenMethod,
+        PushTokenMethod = PushTokenMethod, PushTokenPreference = PushTokenPreference,
     };
 
     /// <summary>The app's <c>MauiProgram.CreateMauiApp</c>.</summary>

@@ -156,6 +156,8 @@ public sealed class Phone : IDisposable
             Microsoft.Maui.Storage.Preferences.Default.Set("service_site_rest", site);
         HookToast();
         parts.PointScannerImportFolder(DataDir);
+        if (options.PushToken is { } pushToken)
+            parts.StorePushToken(pushToken);
 
         App = create();
 

@@ -75,6 +75,13 @@ sealed class PlatformParts(AppProfile profile, Func<IServiceProvider> services, 
         method.Invoke(null, [token]);
     }
 
+    /// <summary>The platform's push service that keeps its token in the app's preference (before the app starts).</summary>
+    public void StorePushToken(string token)
+    {
+        if (profile.PushTokenPreference is { } key)
+            Microsoft.Maui.Storage.Preferences.Default.Set(key, token);
+    }
+
     string? importFolder;
     readonly HashSet<string> imported = [];
 

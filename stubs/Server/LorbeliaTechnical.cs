@@ -269,6 +269,7 @@ public static class LorbeliaTechnical
             Driver = r["driver"] as string,
             CheckDetail = r["check_detail"] as string,
             IsFinished = Convert.ToInt64(r["is_finished"]) != 0,
+            GPSTrackerID = r["gps_tracker_id"] as string,
         }).ToList();
 
     /// <summary>
@@ -284,8 +285,9 @@ public static class LorbeliaTechnical
         string checkId = ctx.Str("truckLoadCheckID") ?? row["truck_load_check_id"] as string ?? New();
         await ctx.Exec(
             "UPDATE lb_lg_truck_load SET truck_load_check_id = $check, check_detail = $detail, is_finished = $finished, " +
-            "checked_by = $user, checked_at = $now WHERE gatehouse_id = $id",
+            "gps_tracker_id = $tracker, checked_by = $user, checked_at = $now WHERE gatehouse_id = $id",
             ("$check", checkId), ("$detail", ctx.Str("checkDetail")), ("$finished", ctx.Arg<bool>("isFinished") ? 1 : 0),
+            ("$tracker", ctx.Str("gpsTrackerID")),
             ("$user", user), ("$now", Ctx.Now()), ("$id", gatehouseId));
         return Guid.Parse(checkId);
     }

@@ -1,8 +1,13 @@
+using System.Diagnostics;
+using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using Lantano.Server;
 using MauiHost;
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.DependencyInjection;
 
 namespace Lantano.Tests;
 
@@ -21,13 +26,14 @@ public sealed class ServerFixture : IDisposable
         listener.Stop();
         Url = $"http://127.0.0.1:{port}";
         Current = this;
-        App = ServerHost.Start(Url, NewFolder("server"));
+        App = ServerHost.Start(Url, DataDir = NewFolder("server"));
     }
 
     public static ServerFixture? Current { get; private set; }
 
     public string Url { get; }
     public WebApplication App { get; private set; }
+    public string DataDir { get; private set; }
     public string Lorbelia => Url + "/lorbelia";
     public string Pelrevo => Url + "/pelrevo";
 
@@ -35,7 +41,42 @@ public sealed class ServerFixture : IDisposable
     public void Restart()
     {
         App.StopAsync().GetAwaiter().GetResult();
-        App = ServerHost.Start(Url, NewFolder("server"));
+        App = ServerHost.Start(Url, DataDir = NewFolder("server"));
+    }
+
+    /// <summary>The first column of each row of <paramref name="sql"/>, read from the server's database.</summary>
+    public List<string?> Sql(string sql)
+    {
+        using var db = new SqliteConnection($"Data Source={Path.Combine(DataDir, "lantano.db")};Pooling=False");
+        db.Open();
+        using var cmd = db.CreateCommand();
+        cmd.CommandText = sql;
+        using var reader = cmd.ExecuteReader();
+        var rows = new List<string?>();
+        while (reader.Read())
+            rows.Add(reader.IsDBNull(0) ? null : Convert.ToString(reader.GetValue(0), CultureInfo.InvariantCulture));
+        return rows;
+    }
+
+    /// <summary>How many requests for <paramref name="member"/> the server took while <paramref name="action"/> ran.</summary>
+    public int Calls(string member, Action action)
+    {
+        var requests = new Requests("/" + member);
+        using (App.Services.GetRequiredService<DiagnosticListener>().Subscribe(requests))
+            action();
+        return requests.Count;
+    }
+
+    sealed class Requests(string path) : IObserver<KeyValuePair<string, object?>>
+    {
+        public int Count;
+        public void OnNext(KeyValuePair<string, object?> e)
+        {
+            if (e.Key == "Microsoft.AspNetCore.Hosting.HttpRequestIn.Start" && e.Value is HttpContext http && http.Request.Path.Value!.EndsWith(path))
+                Interlocked.Increment(ref Count);
+        }
+        public void OnCompleted() { }
+        public void OnError(Exception error) { }
     }
 
     public static string NewFolder(string name) =>

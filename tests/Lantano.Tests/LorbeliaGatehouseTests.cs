@@ -132,12 +132,15 @@ public class LorbeliaGatehouseTests(ServerFixture server)
 
         Assert.Contains("background tasks: finished", phone.TakeNotes());
         Assert.Equal(
-            $"load secured with 6 straps|1|{Convert.ToHexString(photo)}",
-            phone.ServerSql("SELECT printf('%s|%s|%s', t.check_detail, t.is_finished, hex(f.data)) FROM lb_lg_truck_load t " +
+            $"load secured with 6 straps|1|GPS-4711|{Convert.ToHexString(photo)}",
+            phone.ServerSql("SELECT printf('%s|%s|%s|%s', t.check_detail, t.is_finished, t.gps_tracker_id, hex(f.data)) FROM lb_lg_truck_load t " +
                             $"JOIN lb_dms_file f ON f.parent_id = t.truck_load_check_id WHERE t.gatehouse_id = '{FirstTruck}'").Single());
         Assert.IsType<LGTruckLoadCheckListPage>(phone.CurrentPage);
         phone.Tap("pull to refresh");
         Assert.Contains("Is Finished", phone.Item("T-17").Text);
+        phone.Tap("T-17");
+        Assert.IsType<LGTruckLoadCheckPage>(phone.CurrentPage);
+        Assert.Contains("GPS-4711", phone.Screen());
     });
 
     [Fact]

@@ -225,7 +225,9 @@ public class PelrevoBlueBoxTests(ServerFixture server)
         phone.Scan("BB0001");
         phone.Scan("BB0005");
         phone.Back();
-        TapExactly(phone, "tap: Error log");
+        // Loaded once as the page opens; pull to refresh loads it again.
+        Assert.Equal(1, server.Calls("BlueBoxErrorGetList", () => TapExactly(phone, "tap: Error log")));
+        Assert.Equal(1, server.Calls("BlueBoxErrorGetList", () => phone.Tap("pull to refresh")));
 
         var rows = Rows(phone);
         Assert.Equal(3, rows.Length);

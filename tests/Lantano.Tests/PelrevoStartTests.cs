@@ -52,6 +52,9 @@ public class PelrevoStartTests(ServerFixture server)
         phone.LogIn(server.Pelrevo, "foreman", "foreman");
         Assert.Equal(("Information", string.Format(AppRes.UserConnected, "Foreman")), (phone.PendingDialog?.Title, phone.PendingDialog?.Message));
         phone.Answer("ok");
+        // The device's push token is stored on the server for the user.
+        Assert.Equal(["foreman"], server.Sql("SELECT u.login FROM pv_notification_token t JOIN pv_user u ON u.id = t.user_id " +
+                                             "WHERE t.token = 'mauihost-push-token'"));
 
         Assert.IsType<MenuPage>(phone.CurrentPage);
         phone.Screen();
@@ -132,6 +135,7 @@ public class PelrevoStartTests(ServerFixture server)
             phone.Tap("button Logout");
             Assert.Equal(AppRes.UserLoggedOut, phone.PendingDialog?.Message);
             phone.Answer("ok");
+            Assert.Empty(server.Sql("SELECT user_id FROM pv_notification_token WHERE token = 'mauihost-push-token'"));
             Assert.IsType<LoginPage>(phone.CurrentPage);
             Assert.Single(phone.Run(() => phone.Window.Page!.Navigation.NavigationStack.ToList()));
             Assert.Equal("", phone.Run(() => Settings.UserID) ?? "");
@@ -146,15 +150,14 @@ public class PelrevoStartTests(ServerFixture server)
     {
         // While the popup is open its caller waits: the phone would wait its long "busy" quiet at each touch.
         using var phone = PelrevoPhones.Boot(options: new DeviceOptions { BusyQuiet = TimeSpan.FromSeconds(1) });
-        // The token that the push service stored on the device (the host hands PELREVO none).
-        phone.Run(() => Settings.CMToken = "pelrevo-push-token");
+        // The token that the phone's push service stored on the device.
         phone.Screen();
         phone.Tap("tap: Notifications");
         Assert.IsType<Lantano.LORBELIA.MAUI.Views.PopupNotificationIDPage>(phone.TopPopup());
-        Assert.Contains("pelrevo-push-token", phone.Screen());
+        Assert.Contains("mauihost-push-token", phone.Screen());
         phone.TakeNotes();
         phone.Tap("Copy To Clipboard");
-        Assert.Contains(phone.TakeNotes(), n => n.Contains("pelrevo-push-token"));
+        Assert.Contains(phone.TakeNotes(), n => n.Contains("mauihost-push-token"));
         phone.Tap("Close");
         Assert.IsType<LoginPage>(phone.CurrentPage);
     }

@@ -47,7 +47,9 @@ namespace Lantano.LORBELIA.MAUI.Services
                     break;
                 case BTTruckLoadCheck t:
                     dms = t.DMS;
-                    parentID = await LGTruckLoadCheckSave(t.TruckLoadCheck.GatehouseID, t.TruckLoadCheck.TruckLoadCheckID, t.TruckLoadCheck.CheckDetail, t.TruckLoadCheck.IsFinished);
+                    // LGTruckLoadCheckSave has no parameter for the scanned tracker: it goes as one more value of the same call.
+                    var check = t.TruckLoadCheck;
+                    parentID = await Call<Guid?>(nameof(LGTruckLoadCheckSave), new { gatehouseID = check.GatehouseID, truckLoadCheckID = check.TruckLoadCheckID, checkDetail = check.CheckDetail, isFinished = check.IsFinished, gpsTrackerID = check.GPSTrackerID });
                     break;
                 case BTVehicleInspection t:
                     dms = t.DMS;

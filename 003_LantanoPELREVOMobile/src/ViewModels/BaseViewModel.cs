@@ -21,6 +21,7 @@ namespace Lantano.PELREVO.Mobile.ViewModels
 
         private bool initialized = false;
         private bool isBusy = false;
+        private bool loading = false;
 
         #endregion
 
@@ -69,6 +70,10 @@ namespace Lantano.PELREVO.Mobile.ViewModels
 
         public async Task Refresh()
         {
+            // A RefreshView bound to IsBusy runs RefreshCommand whenever IsBusy turns true: before
+            // the first load and while a load runs, that is not a refresh of its own.
+            if (!initialized || loading)
+                return;
             await InternalLoadData(false);
         }
 
@@ -76,6 +81,7 @@ namespace Lantano.PELREVO.Mobile.ViewModels
 
         private async Task InternalLoadData(bool initializing)
         {
+            loading = true;
             IsBusy = true;
             try
             {
@@ -94,6 +100,7 @@ namespace Lantano.PELREVO.Mobile.ViewModels
             }
             finally
             {
+                loading = false;
                 IsBusy = false;
                 // Raised after both success and failure.
                 LoadDataCompleted?.Invoke(this, EventArgs.Empty);

@@ -256,6 +256,7 @@ CREATE TABLE lb_lg_truck_load (
     driver                TEXT,
     check_detail          TEXT,
     is_finished           INTEGER NOT NULL DEFAULT 0,
+    gps_tracker_id        TEXT,
     gps_tracker_mandatory INTEGER NOT NULL DEFAULT 0,
     checked_by            TEXT,
     checked_at            TEXT
