@@ -136,7 +136,7 @@ namespace Syncfusion.Maui.ImageEditor
 
             // This is set after selection, because SetSelectedView clears isInPathDraw. Setting it
             // earlier would leave a new pen shape outside drawing mode.
-            isInPathDraw = shape == AnnotationShape.Pen;
+            isInPathDraw = shape == AnnotationShape.Pen && cache is null;
         }
 
         internal void AddText(string text, ImageEditorTextSettings textSettings, IToolbarActions toolbarActions, AnnotationCache? cache = null)
