@@ -135,9 +135,8 @@ internal class CustomViewLayout : SfView, IAnnotationView
 
     bool IAnnotationView.ContainsTouchPoint(Point touchPoint)
     {
-        // A view that can neither be dragged nor resized never takes a touch, even if it is
-        // rotatable.
-        if (annotationSettings!.AllowDrag == false && annotationSettings.AllowResize == false)
+        // A view that can neither be dragged, resized nor rotated never takes a touch.
+        if (annotationSettings!.AllowDrag == false && annotationSettings.AllowResize == false && annotationSettings.IsRotatable == false)
         {
             return false;
         }
@@ -190,9 +189,8 @@ internal class CustomViewLayout : SfView, IAnnotationView
         // Handle the touch action of custom view
         if (e.Action == PointerActions.Pressed)
         {
-            // The touch point was already flipped above and ContainsTouchPoint flips it again, so
-            // while RotationX or RotationY is non-zero the two flips cancel out.
-            if (!((IAnnotationView)this).ContainsTouchPoint(touchPoint))
+            // ContainsTouchPoint flips the point itself, so the original touch point is passed.
+            if (!((IAnnotationView)this).ContainsTouchPoint(e.TouchPoint))
             {
                 return true;
             }
