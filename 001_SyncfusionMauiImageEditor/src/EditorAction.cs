@@ -9,8 +9,7 @@ namespace Syncfusion.Maui.ImageEditor
     internal class EditorAction
     {
         /// <summary>
-        /// Written only through the RotationY setter; the class has no getter, so the stored value
-        /// is not read back from outside.
+        /// Backing field of the RotationY property.
         /// </summary>
         private double _rotationY;
 
@@ -28,8 +27,11 @@ namespace Syncfusion.Maui.ImageEditor
         /// Specifies rotation on Y direction
         /// </summary>
         internal double RotationY {
-            // Set-only property: callers can assign a Y rotation to the step but cannot read it
-            // back.
+            // Callers can assign a Y rotation to the step and read it back.
+            get
+            {
+                return this._rotationY;
+            }
             set
             {
                 this._rotationY = value;
