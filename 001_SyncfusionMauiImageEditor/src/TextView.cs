@@ -249,7 +249,7 @@ namespace Syncfusion.Maui.ImageEditor
                  * If the touch point is not part of annotation we dont need to handle other events.
                  * This event handles only the first touch down.
                  */
-                if (!((IAnnotationView)this).ContainsTouchPoint(touchPoint))
+                if (!((IAnnotationView)this).ContainsTouchPoint(e.TouchPoint))
                 {
                     // Skip other actions of the annotation.
                     return true;
@@ -502,7 +502,7 @@ namespace Syncfusion.Maui.ImageEditor
             }
             else if (propertyName == ImageEditorTextSettings.BackgroundProperty.PropertyName)
             {
-                this.textSettings.Background = (newValue as Color) ?? Colors.Transparent;
+                this.textSettings.Background = (newValue as Brush) ?? Brush.Transparent;
                 var editorBackgroundColor = ImageHelper.BrushToColorConverter(this.textSettings.Background);
                 if (this.editor.Handler is not null &&
                    this.editor.Handler.PlatformView is AppCompatEditText customEditor)
@@ -515,7 +515,7 @@ namespace Syncfusion.Maui.ImageEditor
             else if (propertyName == ImageEditorTextStyle.FontSizeProperty.PropertyName)
             {
                 this.textSettings.TextStyle.FontSize = (newValue as double?) ?? 30;
-                this.editor.FontSize = this.textSettings.TextStyle.FontSize;
+                this.editor.FontSize = ImageHelper.GetTextFontSize(this.textSettings.TextStyle.FontSize, false);
                 this.InvalidateView();
             }
             else if (propertyName == ImageEditorTextStyle.FontFamilyProperty.PropertyName)
