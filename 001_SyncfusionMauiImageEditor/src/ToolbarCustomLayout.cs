@@ -139,12 +139,15 @@ namespace Syncfusion.Maui.ImageEditor
                     x = bounds.Center.X - this.contentSize / 2;
                 }
 
-                // Every child is placed here, including invisible ones left out of contentSize, so
-                // their desired size still moves later children along.
+                // Every child is placed here, but only visible ones, as counted in contentSize,
+                // move later children along.
                 foreach (var child in this.Children)
                 {
                     child.Arrange(new Rect(x, bounds.Y, child.DesiredSize.Width, child.DesiredSize.Height));
-                    x += child.DesiredSize.Width;
+                    if (child is View view && view.IsVisible)
+                    {
+                        x += child.DesiredSize.Width;
+                    }
                 }
             }
             else
