@@ -2482,6 +2482,7 @@ namespace Syncfusion.Maui.ImageEditor
                 slider.Text = SfImageEditorResources.GetLocalizedString(selectedItem.Name);
                 // The slider is restored to this effect's stored value. canApplyEffect is set only
                 // after this, so the restore is not sent back as a new edit.
+                slider.Slider.Minimum = -1;
                 slider.Slider.Value = this.GetEffectValue();
                 toolbarActions?.StartEffect();
                 this.canApplyEffect = true;
