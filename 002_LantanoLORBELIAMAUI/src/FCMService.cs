@@ -32,12 +32,13 @@ namespace Lantano.LORBELIA.MAUI
         }
 
         /// <summary>
-        /// Data-only messages have no notification payload, so GetNotification returns null and the
-        /// Title read below would throw.
+        /// Data-only messages have no notification payload, so GetNotification returns null and no
+        /// notification is posted for them.
         /// </summary>
         public override void OnMessageReceived(RemoteMessage message)
         {
             var notification = message.GetNotification();
+            if (notification == null) return;
             Log.Debug(TAG, $"Notification Message From {message.From} Title '{notification.Title}' Body '{notification.Body}'");
 
             SendNotification(notification.Title, notification.Body, message.Data);
@@ -57,7 +58,7 @@ namespace Lantano.LORBELIA.MAUI
             var notifId = 77;
             // OneShot lets the tap fire once; Immutable is required when targeting Android 12 and
             // later.
-            var pendingIntent = PendingIntent.GetActivity(this, notifId, intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable);
+            var pendingIntent = PendingIntent.GetActivity(this, notifId, intent, PendingIntentFlags.OneShot | PendingIntentFlags.Immutable | PendingIntentFlags.UpdateCurrent);
 
             var notification = new NotificationCompat.Builder(this, CHANNEL_ID)
                 .SetContentIntent(pendingIntent)
