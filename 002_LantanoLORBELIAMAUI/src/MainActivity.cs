@@ -27,7 +27,7 @@ namespace Lantano.LORBELIA.MAUI
 
         /// <summary>
         /// Set by the constructor so static helpers can reach the current activity; the finalizer
-        /// clears it.
+        /// clears it when it still refers to that instance.
         /// </summary>
         static MainActivity instance;
         public static MainActivity Instance => instance;
@@ -45,7 +45,8 @@ namespace Lantano.LORBELIA.MAUI
 
         ~MainActivity()
         {
-            instance = null;
+            if (ReferenceEquals(instance, this))
+                instance = null;
         }
 
         protected override void OnCreate(Bundle savedInstanceState)
