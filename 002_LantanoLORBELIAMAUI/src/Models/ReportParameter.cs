@@ -103,7 +103,7 @@ public class ReportParameter : BaseModel
             case 4:
                 return Code + "=" + Utils.FormatDateTime(DateValue);
             default:
-                return Code + "='" + Value + "'";
+                return Code + "='" + Value?.Replace("'", "''") + "'";
         }
     }
 }
