@@ -81,7 +81,7 @@ public class TMQualityCheckDetail : BaseModel
             if (IsDateTime)
                 newValue = DateValue == null ? null : DateValue.Value.ToString("MM'/'dd'/'yyyy HH:mm:ss", CultureInfo.CurrentCulture);
             else if (IsNumber || IsCalculated)
-                newValue = NumericValue.ToString().Replace(',', '.');
+                newValue = NumericValue == null ? null : NumericValue.ToString().Replace(',', '.');
             else if (IsState)
             {
                 if (StringValue == "1") newValue = "1";
@@ -224,7 +224,7 @@ public class TMQualityCheckDetail : BaseModel
         {
             if (value == null)
                 return "NULL";
-            else if (IsNumber)
+            else if (IsNumber || IsCalculated)
                 return Utils.FormatNumber(NumericValue);
             else if (IsDateTime)
                 return Utils.FormatDateTime(DateValue);
