@@ -33,6 +33,8 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             OnPropertyChanged(nameof(DACreditNoteRowList));
             OnPropertyChanged(nameof(DAApprovalRequestOldList));
             OnPropertyChanged(nameof(AuthorizingPersonList));
+            OnPropertyChanged(nameof(ApproveClickedCommand));
+            OnPropertyChanged(nameof(RejectClickedCommand));
         }
 
         public ObservableCollection<DACreditNoteRow> DACreditNoteRowList { get; set; }
@@ -97,6 +99,8 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
                 // Tells the calling page to reload, so its pending list shows the decision.
                 Caller.RefreshPending = true;
                 OnPropertyChanged(nameof(AuthorizingRequest));
+                OnPropertyChanged(nameof(ApproveClickedCommand));
+                OnPropertyChanged(nameof(RejectClickedCommand));
             }
             catch (Exception ex)
             {
@@ -126,6 +130,8 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
                 await LORBELIARestApi.DAAuthorizingRequestStatusSet(AuthorizingRequest.AuthorizingID, AuthorizingRequest.AuthorizingStatus, AuthorizingRequest.AuthorizingReason);
                 Caller.RefreshPending = true;
                 OnPropertyChanged(nameof(AuthorizingRequest));
+                OnPropertyChanged(nameof(ApproveClickedCommand));
+                OnPropertyChanged(nameof(RejectClickedCommand));
             }
             catch (Exception ex)
             {
