@@ -12,12 +12,16 @@ public partial class ECActionEditViewModel : BaseViewModel
     GuidRecord rootCause;
     GuidRecord responsible; 
     private Guid claimID;
+    private Action restoreItem;
     #endregion
     #region methods
     public override void Prepare(Guid id, Dictionary<string, object> otherParams)
     {
         claimID = id;
         Item = (ECAction)otherParams["ECAction"];
+        var item = Item;
+        var saved = (item.ActionTypeID, item.ActionType, item.ActionDesc, item.TargetDate, item.RootCauseID, item.RootCause, item.ResponsibleID, item.Responsible);
+        restoreItem = () => { (item.ActionTypeID, item.ActionType, item.ActionDesc, item.TargetDate, item.RootCauseID, item.RootCause, item.ResponsibleID, item.Responsible) = saved; };
         OnPropertyChanged(nameof(Item));
     }
 
@@ -55,6 +59,7 @@ public partial class ECActionEditViewModel : BaseViewModel
 
 	public async Task CancelButtonClicked()
     {
+        restoreItem?.Invoke();
         await NavigationService.CloseActivePage();
     }
     public async Task SaveButtonClicked()
