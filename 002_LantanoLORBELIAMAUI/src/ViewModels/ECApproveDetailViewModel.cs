@@ -29,6 +29,8 @@ public partial class ECApproveDetailViewModel : BaseViewModel
         ClaimAuthorizingPersonList = await LORBELIARestApi.ECAuthorizingPersonGetList(ClaimApprove.RequestID,ClaimApprove.PersonID);
         ClaimAuthHistoryList = await LORBELIARestApi.ECAuthHistoryGetListByPerson(ClaimApprove.RequestID, ClaimApprove.PersonID);
         OnPropertyChanged(nameof(ClaimApprove));
+        OnPropertyChanged(nameof(ApproveClickedCommand));
+        OnPropertyChanged(nameof(RejectClickedCommand));
         OnPropertyChanged(nameof(RootCauseList));
         OnPropertyChanged(nameof(ClaimActionList));
         OnPropertyChanged(nameof(ClaimAuthorizingPersonList));
@@ -63,6 +65,8 @@ public partial class ECApproveDetailViewModel : BaseViewModel
             await LORBELIARestApi.ECAuthorizationStatusSet(requestAuthId, ClaimApprove.AuthStatusState.ID, string.Empty);
             Caller.RefreshPending = true;
             OnPropertyChanged(nameof(ClaimApprove));
+            OnPropertyChanged(nameof(ApproveClickedCommand));
+            OnPropertyChanged(nameof(RejectClickedCommand));
         }
         catch (Exception ex)
         {
@@ -91,6 +95,8 @@ public partial class ECApproveDetailViewModel : BaseViewModel
             await LORBELIARestApi.ECAuthorizationStatusSet(requestAuthId, ClaimApprove.AuthStatusState.ID, ClaimApprove.AuthDesc);
             Caller.RefreshPending = true;
             OnPropertyChanged(nameof(ClaimApprove));
+            OnPropertyChanged(nameof(ApproveClickedCommand));
+            OnPropertyChanged(nameof(RejectClickedCommand));
         }
         catch (Exception ex)
         {
