@@ -62,6 +62,10 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             {
                 await LoadNextPage();
             }
+            catch (Exception ex)
+            {
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
             finally
             {
                 // Reset in finally so the busy indicator stops even when the page request throws.
