@@ -68,10 +68,19 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             // before the first request.
             pageNo++;
 
-            var quotationList = await LORBELIARestApi.QuotationGetListByFilter2(QuotationSearch.Customer?.ID, QuotationSearch.Status?.ID,
-                QuotationSearch.DeliveryArea, QuotationSearch.Project?.ID, QuotationSearch.QuotationNumber, QuotationSearch.FollowUpDateFrom,
-                QuotationSearch.FollowUpDateTo, QuotationSearch.Branch?.ID, QuotationSearch.Division?.ID, QuotationSearch.Territory?.ID,
-                QuotationSearch.Salesman?.ID, int.Parse(QuotationSearch.KeyQuotation), pageNo);
+            List<QuotationShort> quotationList;
+            try
+            {
+                quotationList = (await LORBELIARestApi.QuotationGetListByFilter2(QuotationSearch.Customer?.ID, QuotationSearch.Status?.ID,
+                    QuotationSearch.DeliveryArea, QuotationSearch.Project?.ID, QuotationSearch.QuotationNumber, QuotationSearch.FollowUpDateFrom,
+                    QuotationSearch.FollowUpDateTo, QuotationSearch.Branch?.ID, QuotationSearch.Division?.ID, QuotationSearch.Territory?.ID,
+                    QuotationSearch.Salesman?.ID, int.Parse(QuotationSearch.KeyQuotation), pageNo)).ToList();
+            }
+            catch
+            {
+                pageNo--;
+                throw;
+            }
 
             QuotationItems.AddRange(quotationList);
         }
