@@ -56,13 +56,15 @@ public class TMInterimStorageViewModel : BaseViewModel
 		{
 			shiftOperator = operatorID;
 			// A cleared operator yields an empty list without a service call, and the previous
-			// shift stays selected.
+			// shift is cleared.
 			ShiftList = operatorID == null ? [] :
 				await LORBELIARestApi.TMChemShiftGetRecordsByOperator(operatorID);
 			OnPropertyChanged(nameof(ShiftList));
 			// The first shift is preselected only when the operator has any shifts.
 			if (ShiftList.Count > 0)
 				InterimStorage.Shift = ShiftList[0];
+			else
+				InterimStorage.Shift = null;
 			OnPropertyChanged(nameof(InterimStorage));
 		}
 	}
