@@ -99,33 +99,43 @@ public class TMLamellaWidthCheckViewModel : BaseViewModel
 		StringBuilder sb = new();
 		foreach (TMLamellaWidthCheckRow row in LamellaWidthCheckDetail)
 		{
-			// Blank cells keep their previous numeric value; only filled cells are parsed and
+			// Blank cells are reset to their default value; only filled cells are parsed and
 			// overwritten.
 			if (!string.IsNullOrEmpty(row.S1))
 			{
 				sb.Append(CheckDouble(row.RowNo, "S1", row.S1, out double width));
 				row.S1D = width;
 			}
+			else
+				row.S1D = default;
 			if (!string.IsNullOrEmpty(row.S2))
 			{
 				sb.Append(CheckDouble(row.RowNo, "S2", row.S2, out double width));
 				row.S2D = width;
 			}
+			else
+				row.S2D = default;
 			if (!string.IsNullOrEmpty(row.C1))
 			{
 				sb.Append(CheckDouble(row.RowNo, "C1", row.C1, out double width));
 				row.C1D = width;
 			}
+			else
+				row.C1D = default;
 			if (!string.IsNullOrEmpty(row.E2))
 			{
 				sb.Append(CheckDouble(row.RowNo, "E2", row.E2, out double width));
 				row.E2D = width;
 			}
+			else
+				row.E2D = default;
 			if (!string.IsNullOrEmpty(row.E1))
 			{
 				sb.Append(CheckDouble(row.RowNo, "E1", row.E1, out double width));
 				row.E1D = width;
 			}
+			else
+				row.E1D = default;
 		}
 		// Errors from every row and column are collected first so all of them are shown in one
 		// message before anything is sent.
