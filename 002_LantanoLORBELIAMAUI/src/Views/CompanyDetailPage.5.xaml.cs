@@ -7,7 +7,7 @@ namespace Lantano.LORBELIA.MAUI.Views;
 
 public partial class CompanyDetailPage : BasePage<CompanyDetailViewModel>
 {
-    public CompanyDetailPage(CompanyDetailViewModel viewModel, IServiceProvider serviceProvider) : base(viewModel, serviceProvider)
+    public CompanyDetailPage(CompanyDetailViewModel viewModel, IServiceProvider serviceProvider) : base(viewModel)
     {
         InitializeComponent();
     }
