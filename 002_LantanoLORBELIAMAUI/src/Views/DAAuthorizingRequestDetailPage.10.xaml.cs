@@ -74,7 +74,7 @@ public partial class DAAuthorizingRequestDetailPage : BasePage<DAAuthorizingRequ
 			// status line.
 			Grid.SetRowSpan(forwardImage, 3);
 			var tapGesture = new TapGestureRecognizer();
-			tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("OldRequestClickedCommand", source: new DAAuthorizingRequestDetailViewModel()));
+			tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.OldRequestClickedCommand", source: this));
 			// The "." path passes the whole item as the command parameter.
 			tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 			forwardImage.GestureRecognizers.Add(tapGesture);
