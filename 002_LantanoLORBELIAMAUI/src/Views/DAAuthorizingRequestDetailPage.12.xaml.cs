@@ -33,7 +33,7 @@ public partial class DAAuthorizingRequestDetailPage : BasePage<DAAuthorizingRequ
             // The tap is attached to the whole grid, so tapping anywhere on the row raises it.
             var tapGesture = new TapGestureRecognizer();
             tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
-                new Binding("AuthHistoryClickedCommand", source: new DAAuthorizingRequestDetailViewModel()));
+                new Binding("BindingContext.AuthHistoryClickedCommand", source: this));
             // The parameter binds against the row's own item, so the tapped approver's history
             // list is what the command receives.
             tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("AuthHistoryList"));
