@@ -143,21 +143,19 @@ public partial class DAAuthorizingRequestDetailPage : BasePage<DAAuthorizingRequ
 
                         ViewModel.UpdateDAApprovalButton();
 
-                        // A status equal to the one held locally is reported as approved and any
-                        // other as rejected. Either way the page closes, so any reply that matches
-                        // the ID ends this view.
+                        // A status equal to the one held locally means no decision yet, so the
+                        // page stays open. Any other status is reported as returned and the page
+                        // closes.
                         if (rowData.DAAuthorizingRequests[0].AuthorizedStatus == ViewModel.RowNotification.AuthorizedStatus)
                         {
-                            pageClosed = true;
-                            OpenDAAuthListingPage = true;
-                            AppShell.DisplayToastAsync("AuthorizationRequest: " + rowData.DAAuthorizingRequests[0].AuthorizationID + " - DelegationAuthorization: " + rowData.DAAuthorizingRequests[0].DelegationAuthorization + " Approved");
+                            break;
                         }
                         else
                         {
-                            //AppUtils/Popup: AuthorizationRequest rejected                            
+                            //AppUtils/Popup: AuthorizationRequest decided
                             pageClosed = true;
                             OpenDAAuthListingPage = true;
-                            AppShell.DisplayToastAsync("AuthorizationRequest: " + rowData.DAAuthorizingRequests[0].AuthorizationID + " - DelegationAuthorization: " + rowData.DAAuthorizingRequests[0].DelegationAuthorization + " Rejected");
+                            AppShell.DisplayToastAsync("AuthorizationRequest: " + rowData.DAAuthorizingRequests[0].AuthorizationID + " - DelegationAuthorization: " + rowData.DAAuthorizingRequests[0].DelegationAuthorization + " " + rowData.DAAuthorizingRequests[0].AuthorizedStatus);
                         }
 
                         // The decision alert uses the notification's type and ID, not the values
