@@ -25,7 +25,7 @@ public partial class ECApproveDetailPage : BasePage<ECApproveDetailViewModel>
 			// ancestor ECApproveDetailPage's binding context instead.
 			actionButton.SetBinding(Button.CommandProperty, new Binding(
 				nameof(ECApproveDetailViewModel.ActionClickedCommand),
-				source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ECApproveDetailPage))));
+				source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ECApproveDetailViewModel))));
 			// The parameter binds to the whole ECAction in this row's context, so the command
 			// receives the action item rather than its description or type.
 			actionButton.SetBinding(Button.CommandParameterProperty, new Binding("."));
