@@ -39,10 +39,9 @@ public partial class ECApproveDetailPage : BasePage<ECApproveDetailViewModel>
 			};
 
 			var tap = new TapGestureRecognizer();
-			// The command source is a new ECApproveDetailViewModel rather than this page's
-			// ViewModel, so taps run on that separate instance.
+			// The command source is this page's ViewModel, so taps run on the page's instance.
 			tap.SetBinding(TapGestureRecognizer.CommandProperty,
-				new Binding(nameof(ECApproveDetailViewModel.ActionClickedCommand), source: new ECApproveDetailViewModel()));
+				new Binding(nameof(ECApproveDetailViewModel.ActionClickedCommand), source: ViewModel));
 			// The parameter is the row's own ECAction, so the command receives the tapped action.
 			tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 			grid.GestureRecognizers.Add(tap);
