@@ -59,7 +59,7 @@ public partial class ECClaimDetailPage : BasePage<ECClaimDetailViewModel>
             r.InvoiceReceivedCheckBox.CheckedChanged += r.IsInvoiceReceived_SfCheckBox_CheckChanged;
             r.InvoiceReceivedCheckBox.BindingContextChanged += r.SfCheckBox_BindingContextChanged;
 
-            if (r.BindingContext is ECClaimDetailViewModel vm)
+            if (r.BindingContext is ECClaimDetailViewModel vm && vm.Claim != null)
             {
                 // The menu item is collapsed to zero width only for an online, open claim with no
                 // purchase order; an empty PurchaseOrderID counts, but a null one does not.
@@ -75,7 +75,7 @@ public partial class ECClaimDetailPage : BasePage<ECClaimDetailViewModel>
                 }
             }
 
-            if (r.BindingContext is ECClaimDetailViewModel cvm)
+            if (r.BindingContext is ECClaimDetailViewModel cvm && cvm.Claim != null)
             {
                 // Messages for other claims are ignored, so a broadcast about a different claim
                 // leaves this page's pickers untouched.
@@ -213,6 +213,12 @@ public partial class ECClaimDetailPage : BasePage<ECClaimDetailViewModel>
 
         // Subscribes to a static event through a lambda that captures this page.
         ClaimUpdateEventArgs.Changed += onLatestClaimsUpdated;
+        this.Loaded += (s, e) =>
+        {
+            ClaimUpdateEventArgs.Changed -= onLatestClaimsUpdated;
+            ClaimUpdateEventArgs.Changed += onLatestClaimsUpdated;
+        };
+        this.Unloaded += (s, e) => ClaimUpdateEventArgs.Changed -= onLatestClaimsUpdated;
     }
 
     private void IsInvoiceReceived_SfCheckBox_CheckChanged(object? sender, Syncfusion.Maui.Buttons.CheckChangedEventArgs e)
