@@ -73,7 +73,7 @@ namespace Lantano.LORBELIA.MAUI.Views
                     // NullableDateTime changes are written back, so other property changes on the
                     // picker are ignored.
                     if (e.PropertyName == nameof(NullableDateTimePicker.NullableDateTime) && ViewModel.CurrentItem != null)
-                        ViewModel.CurrentItem.ECDateStr = ecDatePicker.NullableDateTime.ToString();
+                        ViewModel.CurrentItem.ECDateStr = ecDatePicker.NullableDateTime?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty;
                 };
             }
 
@@ -101,7 +101,7 @@ namespace Lantano.LORBELIA.MAUI.Views
                 etdDatePicker.PropertyChanged += (s, e) =>
                 {
                     if (e.PropertyName == nameof(NullableDateTimePicker.NullableDateTime) && ViewModel.CurrentItem != null)
-                        ViewModel.CurrentItem.ETDStr = etdDatePicker.NullableDateTime.ToString();
+                        ViewModel.CurrentItem.ETDStr = etdDatePicker.NullableDateTime?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty;
                 };
             }
 
@@ -112,7 +112,7 @@ namespace Lantano.LORBELIA.MAUI.Views
                 etaDatePicker.PropertyChanged += (s, e) =>
                 {
                     if (e.PropertyName == nameof(NullableDateTimePicker.NullableDateTime) && ViewModel.CurrentItem != null)
-                        ViewModel.CurrentItem.ETAStr = etaDatePicker.NullableDateTime.ToString();
+                        ViewModel.CurrentItem.ETAStr = etaDatePicker.NullableDateTime?.ToString(System.Globalization.CultureInfo.InvariantCulture) ?? string.Empty;
                 };
 
                 // This handler reads ETAStr back from CurrentItem, so it depends on the handler
@@ -120,7 +120,7 @@ namespace Lantano.LORBELIA.MAUI.Views
                 // keep this subscription after that one.
                 etaDatePicker.PropertyChanged += async (s, e) =>
                 {
-                    if (e.PropertyName == nameof(NullableDateTimePicker.NullableDateTime) && ViewModel.CurrentItem != null)
+                    if (e.PropertyName == nameof(NullableDateTimePicker.NullableDateTime) && ViewModel.CurrentItem != null && !ViewModel.IsNullOrBlankDateTime(ViewModel.CurrentItem.ETAStr))
                         await ViewModel.ETADateChanged(DateTime.Parse(ViewModel.CurrentItem.ETAStr!, System.Globalization.CultureInfo.InvariantCulture), ViewModel.CurrentItem.ETAStr);
                 };
             }
