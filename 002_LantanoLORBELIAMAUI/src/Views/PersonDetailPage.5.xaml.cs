@@ -28,7 +28,7 @@ public partial class PersonDetailPage
             // The tap is attached to the whole grid, so the arrow and the blank space also trigger
             // the command.
             var tapGesture = new TapGestureRecognizer();
-            tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("RelatedCompanyClickedCommand", source: new PersonDetailViewModel()));
+            tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("RelatedCompanyClickedCommand", source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(PersonDetailViewModel))));
             // "." passes the row's own binding context, the company item, as the command
             // parameter.
             tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
