@@ -149,8 +149,8 @@ public partial class PopupReportParamsPage : Popup<ReportParameters>
     private void Cancel_Clicked(object? sender, EventArgs e) { this.Close(); }
 
     /// <summary>
-    /// Print only closes the popup, with an empty ReportParameters, when the result carries an
-    /// error; on success the popup stays open. The handler is async void, so an exception from
+    /// Print closes the popup, with an empty ReportParameters, when the result carries no
+    /// error; on failure the popup stays open. The handler is async void, so an exception from
     /// PrintReport is not observed by any caller.
     /// </summary>
     private async void Print_Clicked(object? sender, EventArgs e)
@@ -180,7 +180,7 @@ public partial class PopupReportParamsPage : Popup<ReportParameters>
         // Chamada ao método do LorbeliaClient
         var result = await lorbeliaClient.PrintReport(input);
 
-        if (result.Error != null)
+        if (result.Error == null)
         {
             this.Close(new ReportParameters());
         }
