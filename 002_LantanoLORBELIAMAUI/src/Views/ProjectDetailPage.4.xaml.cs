@@ -28,7 +28,7 @@ public partial class ProjectDetailPage : BasePage<ProjectDetailViewModel>
 
 			var tap = new TapGestureRecognizer();
 			tap.SetBinding(TapGestureRecognizer.CommandProperty,
-				new Binding(nameof(ProjectDetailViewModel.ProjectProductClickedCommand), source: new ProjectDetailViewModel()));
+				new Binding($"{nameof(BindingContext)}.{nameof(ProjectDetailViewModel.ProjectProductClickedCommand)}", source: this));
 			// "." passes the row's own binding context, the ProjectProduct, as the command
 			// parameter.
 			tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
