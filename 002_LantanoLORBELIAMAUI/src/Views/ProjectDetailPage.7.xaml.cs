@@ -21,7 +21,7 @@ namespace Lantano.LORBELIA.MAUI.Views {
                 result.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
 
                 var tap = new TapGestureRecognizer();
-                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("QuotationClickedCommand", source: new CompanyDetailViewModel()));
+                tap.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.QuotationClickedCommand", source: this));
                 // "." passes the whole quotation row item as the command parameter, so the command
                 // receives the item itself rather than one of its fields.
                 tap.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
