@@ -32,12 +32,12 @@ public partial class ProjectDetailPage : BasePage<ProjectDetailViewModel>
       };
 
       var tapGesture = new TapGestureRecognizer();
-      // The command lives on the company view model, not the row item, so the binding walks up to
-      // the nearest ancestor whose binding context is a CompanyDetailViewModel; without one the
+      // The command lives on the project view model, not the row item, so the binding walks up to
+      // the nearest ancestor whose binding context is a ProjectDetailViewModel; without one the
       // tap does nothing.
       tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
         new Binding(nameof(CompanyDetailViewModel.QuotationClickedCommand),
-          source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(CompanyDetailViewModel))));
+          source: new RelativeBindingSource(RelativeBindingSourceMode.FindAncestorBindingContext, typeof(ProjectDetailViewModel))));
       // "." passes the tapped QuotationShort itself as the command parameter.
       tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
       quotationGrid.GestureRecognizers.Add(tapGesture);
