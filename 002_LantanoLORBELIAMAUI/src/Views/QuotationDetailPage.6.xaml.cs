@@ -36,7 +36,7 @@ public partial class QuotationDetailPage : BasePage<QuotationDetailViewModel>
 
 			var tapGesture = new TapGestureRecognizer();
 			tapGesture.SetBinding(TapGestureRecognizer.CommandProperty,
-				new Binding("QuotationLineClickedCommand", source: new QuotationDetailViewModel()));
+				new Binding("BindingContext.QuotationLineClickedCommand", source: this));
 			// The command receives the row's ID, not the row object.
 			tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty,
 				new Binding(nameof(QuotationRowShort.ID)));
