@@ -31,9 +31,8 @@ namespace Lantano.LORBELIA.MAUI.Views
 
         private void ConfirmEdit(object? sender, EventArgs e)
         {
-            // Set from the count taken when the edit opened, not from the rows present at confirm
-            // time.
-            capturesObject.HasRanges = existingItems > 0;
+            // Set from the range rows present at confirm time, not counting the child at index 0.
+            capturesObject.HasRanges = parentGrid.Count() > 1;
             // Recomputed after HasRanges changes so the flag reflects the updated range state.
             capturesObject.BadDefinition = !IsDefinitionCorrect(capturesObject);
 
@@ -53,8 +52,7 @@ namespace Lantano.LORBELIA.MAUI.Views
             this.BindingContext = _viewModel;
             capturesObject = obj;
             // Taken before the clearing loop, so it counts the rows as they were when the edit
-            // opened, including the child at index 0; ConfirmEdit derives HasRanges from this
-            // number.
+            // opened, including the child at index 0.
             existingItems = parentGrid.Count();
             // Walks from the end down to index 1 so removals don't shift the rows still to visit,
             // and the child at index 0 stays in place.
@@ -240,6 +238,11 @@ namespace Lantano.LORBELIA.MAUI.Views
             inside.SetRow(inside.Children[2], 1);
             inside.SetRow(inside.Children[3], 1);
             inside.SetRow(inside.Children[4], 0);
+            inside.SetColumn(inside.Children[0], 0);
+            inside.SetColumn(inside.Children[1], 1);
+            inside.SetColumn(inside.Children[2], 0);
+            inside.SetColumn(inside.Children[3], 1);
+            inside.SetColumn(inside.Children[4], 2);
 
             //A grid for the whole cell item.
             var outside = new Grid
