@@ -25,7 +25,8 @@ public partial class TMQualityCheckDetailEditPage : BasePage<TMQualityCheckDetai
 		this.ViewModel.PropertyChanged += ViewModel_PropertyChanged;
 		// Runs once on appearing because DataReady may already be true before the handler is
 		// attached, so no change notification would arrive.
-		ViewModel_DataReady(null, null);
+		if (ViewModel.DataReady == true)
+			ViewModel_DataReady(null, null);
 	}
 	private void ViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e) {
 		if (e.PropertyName == nameof(ViewModel.DataReady) && ViewModel.DataReady == true)
