@@ -85,8 +85,15 @@ public partial class BlueBoxRuggliStockingViewModel : BaseViewModel, IRecipient<
     {
         // Any status message refreshes the count for the current batch; the message itself is not
         // read.
-        OKCodesCount = await RestApi.OKCodesCountGet("BRS", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("BRS", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     [RelayCommand]
