@@ -95,8 +95,15 @@ public partial class BlueBoxTransferToStockViewModel : BaseViewModel,
     /// </summary>
     public async void Receive(PackageStatusMessage message)
     {
-        OKCodesCount = await RestApi.OKCodesCountGet("BTS", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("BTS", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     [RelayCommand]
