@@ -62,8 +62,15 @@ public partial class BlueBoxTransferToWrappersViewModel : BaseViewModel,
     /// </summary>
     public async void Receive(PackageStatusMessage message)
     {
-        this.OKCodesCount = await RestApi.OKCodesCountGet("BTW", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            this.OKCodesCount = await RestApi.OKCodesCountGet("BTW", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     [RelayCommand]
