@@ -69,9 +69,16 @@ public partial class BlueBoxUnstockingToWrapperViewModel : BaseViewModel,
 
     public async void Receive(PackageStatusMessage message)
     {
-        // "BUW" plus this batch ID limits the count to unstocking scans from this screen instance.
-        this.OKCodesCount = await RestApi.OKCodesCountGet("BUW", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            // "BUW" plus this batch ID limits the count to unstocking scans from this screen instance.
+            this.OKCodesCount = await RestApi.OKCodesCountGet("BUW", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     private async Task ScanWrapperCode(string rawCode)
