@@ -93,8 +93,15 @@ public partial class BlueBoxUnstockingViewModel : BaseViewModel,
     {
         // The count is re-read from the server on every package status message rather than
         // incremented locally.
-        OKCodesCount = await RestApi.OKCodesCountGet("BUS", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("BUS", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     [RelayCommand]
