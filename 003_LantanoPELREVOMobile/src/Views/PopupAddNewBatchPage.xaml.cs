@@ -51,6 +51,7 @@ public partial class PopupAddNewBatchPage : CommunityToolkit.Maui.Views.Popup<Ad
         _checkScanStatusTimer.Elapsed += OnCheckScanStatusTimedEvent;
         _checkScanStatusTimer.AutoReset = true;
         _checkScanStatusTimer.Enabled = true;
+        Closed += (s, a) => { _checkScanStatusTimer.Stop(); _checkScanStatusTimer.Elapsed -= OnCheckScanStatusTimedEvent; _checkScanStatusTimer.Dispose(); };
     }
 
     void EnterCode_Clicked(object sender, EventArgs e)
