@@ -54,6 +54,7 @@ public partial class PopupAddNewPackagePage : Popup<AddNewPackageParam>, IRecipi
         timer.Elapsed += OnCheckScanStatusTimedEvent;
         timer.AutoReset = true;
         timer.Enabled = true;
+        Closed += (s, e) => { timer.Stop(); timer.Dispose(); };
     }
 
     private void EnterCode_Clicked(object sender, EventArgs e)
