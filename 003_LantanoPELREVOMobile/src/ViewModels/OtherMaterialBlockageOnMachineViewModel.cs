@@ -110,8 +110,15 @@ public partial class OtherMaterialBlockageOnMachineViewModel : BaseViewModel, IR
 
     public async void Receive(PackageStatusMessage message)
     {
-        OKCodesCount = await RestApi.OKCodesCountGet("OMB", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("OMB", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     /// <summary>

@@ -109,8 +109,15 @@ public partial class OtherMaterialDispensingViewModel : BaseViewModel, IRecipien
 
     public async void Receive(PackageStatusMessage message)
     {
-        OKCodesCount = await RestApi.OKCodesCountGet("OMD", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("OMD", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     /// <summary>

@@ -95,8 +95,15 @@ public partial class OtherMaterialReceiptViewModel : BaseViewModel, IRecipient<D
 
     public async void Receive(PackageStatusMessage message)
     {
-        OKCodesCount = await RestApi.OKCodesCountGet("OMR", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("OMR", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     /// <summary>

@@ -104,8 +104,15 @@ public partial class OtherMaterialTransferViewModel : BaseViewModel, IRecipient<
 
     public async void Receive(PackageStatusMessage message)
     {
-        OKCodesCount = await RestApi.OKCodesCountGet("OMT", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("OMT", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message);
+        }
     }
 
     /// <summary>

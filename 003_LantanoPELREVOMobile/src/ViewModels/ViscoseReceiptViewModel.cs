@@ -98,8 +98,15 @@ namespace Lantano.PELREVO.Mobile.ViewModels
         {
             // The count is fetched again from the server, not incremented, so it also reflects
             // scans that failed.
-            this.OKCodesCount = await this.RestApi.OKCodesCountGet("VRC", this.batchID);
-            base.OnPropertyChanged(nameof(this.OKCodesCount));
+            try
+            {
+                this.OKCodesCount = await this.RestApi.OKCodesCountGet("VRC", this.batchID);
+                base.OnPropertyChanged(nameof(this.OKCodesCount));
+            }
+            catch (Exception ex)
+            {
+                await Utils.DisplayError(ex.Message, null);
+            }
         }
         #endregion Public methods
 

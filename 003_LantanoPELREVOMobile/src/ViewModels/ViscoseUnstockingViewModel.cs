@@ -99,8 +99,15 @@ public partial class ViscoseUnstockingViewModel : BaseViewModel, IRecipient<Data
     public async void Receive(PackageStatusMessage message)
     {
         // Re-queried from the server on every status message rather than counted locally.
-        OKCodesCount = await RestApi.OKCodesCountGet("VUS", batchID);
-        OnPropertyChanged(nameof(OKCodesCount));
+        try
+        {
+            OKCodesCount = await RestApi.OKCodesCountGet("VUS", batchID);
+            OnPropertyChanged(nameof(OKCodesCount));
+        }
+        catch (Exception ex)
+        {
+            await Utils.DisplayError(ex.Message, null);
+        }
     }
 
     [RelayCommand]
