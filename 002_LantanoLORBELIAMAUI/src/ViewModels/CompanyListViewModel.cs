@@ -76,6 +76,12 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             {
                 await LoadNextPage();
             }
+            catch (Exception ex)
+            {
+                // The failed page is asked for again on the next load.
+                pageNo--;
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
             finally
             {
                 listView.IsLazyLoading = false;

@@ -47,6 +47,12 @@ public partial class DAAuthorizingRequestListViewModel : BaseViewModel
         {
             await LoadNextPage();
         }
+        catch (Exception ex)
+        {
+            // The failed page is asked for again on the next load.
+            pageNo--;
+            await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+        }
         finally
         {
             listView.IsLazyLoading = false;

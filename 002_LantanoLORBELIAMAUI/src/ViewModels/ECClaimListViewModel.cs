@@ -108,6 +108,12 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             {
                 await LoadNextPage();
             }
+            catch (Exception ex)
+            {
+                // The failed page is asked for again on the next load.
+                pageNo--;
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
             finally
             {
                 // Always cleared, even if loading fails, so the list's busy indicator does not

@@ -45,8 +45,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task LoadNextPage()
         {
-            // Incremented before the request, so pageNo always names the last page asked for, even
-            // if that request throws.
+            // Incremented before the request, so pageNo always names the last page asked for.
             pageNo++;
             var items = await LORBELIARestApi.PAPriceApproveGetList(pageNo);
             PriceApproveItems.AddRange(items);
@@ -64,6 +63,8 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             }
             catch (Exception ex)
             {
+                // The failed page is asked for again on the next load.
+                pageNo--;
                 await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally

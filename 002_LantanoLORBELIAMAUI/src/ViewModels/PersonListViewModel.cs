@@ -64,7 +64,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task LoadNextPage()
         {
-            // pageNo names the last page requested, even if the request fails.
+            // pageNo names the last page requested.
             pageNo++;
             var items = await LORBELIARestApi.PersonGetListByFilter(ContactSearch!.SAPCode, ContactSearch!.FirstName, ContactSearch!.LastName, ContactSearch!.Country?.ID, ContactSearch!.CompanyName, pageNo);
             PersonItems.AddRange(items);
@@ -78,6 +78,12 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             try
             {
                 await LoadNextPage();
+            }
+            catch (Exception ex)
+            {
+                // The failed page is asked for again on the next load.
+                pageNo--;
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally
             {

@@ -63,6 +63,12 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             {
                 await LoadNextPage();
             }
+            catch (Exception ex)
+            {
+                // The failed page is asked for again on the next load.
+                pageNo--;
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
             finally
             {
                 // Clearing the flag in finally keeps the busy indicator from sticking after a

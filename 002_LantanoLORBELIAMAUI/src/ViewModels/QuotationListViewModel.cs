@@ -97,6 +97,10 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             {
                 await LoadNextPage();
             }
+            catch (Exception ex)
+            {
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
             finally
             {
                 // stop indication after loading completed.

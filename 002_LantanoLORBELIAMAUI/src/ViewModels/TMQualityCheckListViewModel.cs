@@ -86,6 +86,12 @@ public partial class TMQualityCheckListViewModel : BaseViewModel
         {
             await LoadNextPage();
         }
+        catch (Exception ex)
+        {
+            // The failed page is asked for again on the next load.
+            pageNo--;
+            await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+        }
         finally
         {
             listView.IsLazyLoading = false;

@@ -59,6 +59,12 @@ namespace Lantano.PELREVO.Mobile.ViewModels
             {
                 await LoadNextPage();
             }
+            catch (Exception ex)
+            {
+                // The failed page is asked for again on the next load.
+                pageNo--;
+                await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
+            }
             finally
             {
                 // Reset in finally so the loading indicator clears even when the page request
