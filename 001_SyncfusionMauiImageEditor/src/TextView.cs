@@ -178,7 +178,7 @@ namespace Syncfusion.Maui.ImageEditor
         /// <returns>True if the touch point is part of annotation.</returns>
         bool IAnnotationView.ContainsTouchPoint(Point touchPoint)
         {
-            if (!(this.textSettings.AllowDrag || this.textSettings.AllowResize || this.textSettings.IsEditable))
+            if (!(this.textSettings.AllowDrag || this.textSettings.AllowResize || this.textSettings.IsEditable || this.textSettings.IsRotatable))
             {
                 return false;
             }
