@@ -47,7 +47,7 @@ public class LorbeliaApprovalsTests(ServerFixture server) : IDisposable
     }
 
     /// <summary>After the question, the decision is made: approve and reject are no longer offered
-    /// (dimmed or disabled, as the detail shows a request that waits no more).</summary>
+    /// (disabled, as the detail shows a request that waits no more).</summary>
     static void Decide(Phone phone, string button, string question)
     {
         TapButton(phone, button);
@@ -56,7 +56,7 @@ public class LorbeliaApprovalsTests(ServerFixture server) : IDisposable
         Assert.Null(phone.PendingDialog);
         phone.Render();
         foreach (var decision in phone.Items.Where(i => i.Text.StartsWith("button Approve") || i.Text.StartsWith("button Reject")))
-            Assert.False(phone.Run(() => decision.Element is VisualElement { IsEnabled: true, Opacity: >= 1 }), $"{decision.Text} is still offered");
+            Assert.False(phone.Run(() => ((VisualElement)decision.Element).IsEnabled), $"{decision.Text} is still offered");
     }
 
     static void Reject(Phone phone, string reason)
@@ -155,6 +155,13 @@ public class LorbeliaApprovalsTests(ServerFixture server) : IDisposable
         using var phone = Open("Price Approve");
         Assert.IsType<PAPriceApproveListPage>(phone.CurrentPage);
         Assert.Equal(20, Rows<PAPriceApproveShort>(phone));
+
+        // A page that fails to load shows the error and is asked for again on the next load.
+        server.App.StopAsync().GetAwaiter().GetResult();
+        phone.Tap("load more");
+        Assert.StartsWith("Error: Call failed.", phone.DialogText());
+        phone.Answer("ok");
+        server.Restart();
         phone.Tap("load more");
         Assert.Equal(25, Rows<PAPriceApproveShort>(phone));
 

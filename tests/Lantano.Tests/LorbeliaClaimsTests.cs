@@ -201,6 +201,18 @@ public class LorbeliaClaimsTests(ServerFixture server)
             phone.Tap("Save");
             Assert.IsType<ECActionDetailPage>(phone.CurrentPage);
             Assert.Contains("Replace the panels", phone.Screen());
+
+            // Cancel leaves the action as it was saved.
+            TapExactly(phone, "button Edit");
+            phone.Pick(Fields(phone, ItemKind.Picker)[2], "Jana Novak");
+            phone.Type(Fields(phone, ItemKind.Editor)[0], "Never saved");
+            phone.Tap("Cancel");
+            Assert.IsType<ECActionDetailPage>(phone.CurrentPage);
+            TapExactly(phone, "button Edit");
+            var edit = phone.Screen();
+            Assert.StartsWith("picker = Martin Benes", Fields(phone, ItemKind.Picker)[2].Text);
+            Assert.DoesNotContain("Never saved", edit);
+            phone.Tap("Cancel");
             phone.Back();
             Assert.Contains("Replace the panels | Martin Benes", phone.Screen());
 

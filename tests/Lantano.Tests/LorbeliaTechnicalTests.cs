@@ -136,6 +136,7 @@ public class LorbeliaTechnicalTests(ServerFixture server)
         var widths = phone.Items.Where(i => i.Kind == ItemKind.Entry).ToList();
         Assert.Equal(2 * 5, widths.Count);
         phone.Type(widths[0], "1201");
+        phone.Type(widths[1], "1199");
         phone.Type(widths[2], "12x0");
         phone.Type(widths[9], "1198");
 
@@ -146,7 +147,9 @@ public class LorbeliaTechnicalTests(ServerFixture server)
         phone.Answer("ok");
         Assert.Equal(before, phone.ServerSql(stored).Single());
 
+        // A width cleared after the refusal is sent as no measurement.
         phone.Screen();
+        phone.Type(phone.Items.Where(i => i.Kind == ItemKind.Entry).ElementAt(1), "");
         phone.Type(phone.Items.Where(i => i.Kind == ItemKind.Entry).ElementAt(2), "1200");
         phone.Tap("Save");
 

@@ -86,6 +86,21 @@ public class PelrevoBlueBoxTests(ServerFixture server)
         Assert.Equal([("E", Colors.Red), ("F", Colors.Green)], Scans(phone).Select(s => (s.Status, s.StatusColor)));
         Assert.Equal("(1)", Above(phone, "Blue box code"));
         Assert.Equal("(2)", Above(phone, "Boxes"));
+
+        // With the server gone, the scan ends in error and the count that follows says why.
+        server.App.StopAsync().GetAwaiter().GetResult();
+        try
+        {
+            phone.Scan("BB0002");
+            Assert.StartsWith("Error: Call failed.", phone.DialogText());
+            phone.Answer("ok");
+            Assert.Equal("E", Scans(phone)[0].Status);
+            Assert.Empty(phone.Errors);
+        }
+        finally
+        {
+            server.Restart();
+        }
     }
 
     [Fact]
