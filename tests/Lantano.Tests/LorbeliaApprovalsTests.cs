@@ -5,7 +5,7 @@ using Microsoft.Maui.Controls;
 
 namespace Lantano.Tests;
 
-/// <summary>LORBELIA's approval jobs (issue 9): claim requests, documents and prices, from the menu in
+/// <summary>LORBELIA's approval jobs: claim requests, documents and prices, from the menu in
 /// the device stand-in. Each decides on the seeded requests, so each starts on a fresh database and
 /// leaves a fresh one behind.</summary>
 [Collection("apps")]

@@ -6,7 +6,7 @@ using Microsoft.Maui.Controls;
 
 namespace Lantano.Tests;
 
-/// <summary>LORBELIA's claims jobs (issue 7), from the menu in the device stand-in.</summary>
+/// <summary>LORBELIA's claims jobs, from the menu in the device stand-in.</summary>
 [Collection("apps")]
 public class LorbeliaClaimsTests(ServerFixture server)
 {

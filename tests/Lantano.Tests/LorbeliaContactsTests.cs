@@ -5,7 +5,7 @@ using Microsoft.Maui.Controls;
 
 namespace Lantano.Tests;
 
-/// <summary>LORBELIA's contacts jobs (issue 5), from the menu in the device stand-in.</summary>
+/// <summary>LORBELIA's contacts jobs, from the menu in the device stand-in.</summary>
 [Collection("apps")]
 public class LorbeliaContactsTests(ServerFixture server)
 {

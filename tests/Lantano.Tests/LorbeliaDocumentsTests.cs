@@ -8,7 +8,7 @@ using Microsoft.Maui.Controls;
 
 namespace Lantano.Tests;
 
-/// <summary>LORBELIA's documents, camera preview and background task jobs (issue 8), from a claim's
+/// <summary>LORBELIA's documents, camera preview and background task jobs, from a claim's
 /// "New Document" in the device stand-in.</summary>
 [Collection("apps")]
 public class LorbeliaDocumentsTests(ServerFixture server)

@@ -7,7 +7,7 @@ using MauiHost;
 namespace Lantano.Tests;
 
 /// <summary>
-/// LORBELIA's gatehouse (issue 12): vehicle inspection and truck load check, from the menu in the
+/// LORBELIA's gatehouse: vehicle inspection and truck load check, from the menu in the
 /// device stand-in; their saves run as background tasks. Each test changes the seeded gatehouse
 /// entries, so it starts and ends on a fresh database.
 /// </summary>

@@ -11,7 +11,7 @@ using Microsoft.Maui.Controls;
 
 namespace Lantano.Tests;
 
-/// <summary>LORBELIA's projects, quotations and report printing jobs (issue 6), from the menu in the device stand-in.</summary>
+/// <summary>LORBELIA's projects, quotations and report printing jobs, from the menu in the device stand-in.</summary>
 [Collection("apps")]
 public class LorbeliaProjectsTests(ServerFixture server)
 {

@@ -8,7 +8,7 @@ using Microsoft.Maui.Graphics;
 namespace Lantano.Tests;
 
 /// <summary>
-/// LORBELIA's quality checks (issue 11): production controls, final quality checklist and additional
+/// LORBELIA's quality checks: production controls, final quality checklist and additional
 /// controls, from the menu in the device stand-in. The seed holds the admin's checks (twelve
 /// production controls, two of each other module) and a check set with every editor type.
 /// </summary>

@@ -8,7 +8,7 @@ using Microsoft.Extensions.DependencyInjection;
 namespace Lantano.Tests;
 
 /// <summary>
-/// LORBELIA's technical module forms (issue 10), each from the menu in the device stand-in: filled
+/// LORBELIA's technical module forms, each from the menu in the device stand-in: filled
 /// from its pickers (protective foil also by scanning), saved, read back from the server's data.
 /// </summary>
 [Collection("apps")]
