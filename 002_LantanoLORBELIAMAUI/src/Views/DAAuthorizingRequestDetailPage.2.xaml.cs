@@ -1,7 +1,0 @@
-using Lantano.LORBELIA.MAUI.ViewModels;
-namespace Lantano.LORBELIA.MAUI.Views;
-
-[XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class DAAuthorizingRequestDetailPage : BasePage<DAAuthorizingRequestDetailViewModel>
-{
-}

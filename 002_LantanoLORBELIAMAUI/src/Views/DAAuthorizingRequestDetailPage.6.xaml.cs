@@ -1,9 +1,0 @@
-using Microsoft.Maui.Controls.Xaml;
-using Lantano.LORBELIA.MAUI.ViewModels;
-
-namespace Lantano.LORBELIA.MAUI.Views;
-
-[XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class DAAuthorizingRequestDetailPage : BasePage<DAAuthorizingRequestDetailViewModel>
-{
-}

@@ -1,8 +1,0 @@
-using Lantano.LORBELIA.MAUI.ViewModels;
-
-namespace Lantano.LORBELIA.MAUI.Views;
-
-[XamlCompilation(XamlCompilationOptions.Compile)]
-public partial class TMQualityCheckDetailEditPage : BasePage<TMQualityCheckDetailEditViewModel>
-{
-}
