@@ -6,7 +6,7 @@ namespace Lantano.LORBELIA.MAUI.Views;
 
 public partial class PersonDetailPage
 {
-    private sealed partial class lr
+    private sealed partial class RelatedCompanyRowTemplate
     {
         internal object LoadDataTemplate()
         {

@@ -10,7 +10,7 @@ namespace Lantano.LORBELIA.MAUI.Views
 {
     public partial class PopupReportParamsPage : global::CommunityToolkit.Maui.Views.Popup<global::Lantano.LORBELIA.MAUI.Models.ReportParameters>
     {
-        private sealed partial class nd
+        private sealed partial class DateParameterTemplate
         {
             /// <summary>
             /// Builds one row per ReportParameter: a label showing Name and a date picker that
