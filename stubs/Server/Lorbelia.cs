@@ -1,5 +1,5 @@
 // Stand-in for the ERP back end that cannot be had: the members of LORBELIA's IFABSRestApiClient
-// (002 src/Services/IFABSRestApiClient.cs), served under /lorbelia. Add a member by adding a
+// (Lantano.LORBELIA.MAUI/src/Services/IFABSRestApiClient.cs), served under /lorbelia. Add a member by adding a
 // handler to Handlers; it reads its parameters with ctx.Arg/ctx.Str under their declared names.
 namespace Lantano.Server;
 

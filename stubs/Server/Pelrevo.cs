@@ -1,5 +1,5 @@
 // Stand-in for the ERP back end that cannot be had: the members of PELREVO's IKCCLRestApiClient
-// (003 src/Services/Check.cs), served under /pelrevo. Add a member by adding a handler to
+// (Lantano.PELREVO.Mobile/src/Services/Check.cs), served under /pelrevo. Add a member by adding a handler to
 // Handlers; it reads its parameters with ctx.Arg/ctx.Str under their declared names.
 using System.Globalization;
 

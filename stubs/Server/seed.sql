@@ -35,7 +35,7 @@ INSERT INTO pv_user (id, login, password, name, barcode, lang_id, is_foreman, is
     ('b0000000-0000-0000-0000-000000000003', 'locked',   'locked',   'Locked User',   'USR0003', 1, 0, 1, 1),
     ('b0000000-0000-0000-0000-000000000004', 'nomobile', 'nomobile', 'No Mobile App', 'USR0004', 1, 0, 0, 0);
 
--- foreman: every right (the names of the menu entries of 003 MenuPage)
+-- foreman: every right (the names of the menu entries of PELREVO's MenuPage)
 INSERT INTO pv_user_right (user_id, right_name)
 SELECT 'b0000000-0000-0000-0000-000000000001', column1 FROM (VALUES
     ('InvalidVerificationsLog'), ('MassUserLogout'),

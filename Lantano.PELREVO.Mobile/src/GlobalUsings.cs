@@ -1,4 +1,4 @@
-// The classes that only LORBELIA (002) holds, used here under their own names.
+// The classes that only LORBELIA holds, used here under their own names.
 global using BaseModel = Lantano.LORBELIA.MAUI.Models.BaseModel;
 global using DBLoginResult = Lantano.LORBELIA.MAUI.Models.DBLoginResult;
 global using GuidRecord = Lantano.LORBELIA.MAUI.Models.GuidRecord;
