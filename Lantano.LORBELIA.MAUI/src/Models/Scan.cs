@@ -1,7 +1,7 @@
 namespace Lantano.LORBELIA.MAUI.Models;
 
 /// <summary>
-/// Drives a single scan, or a chain of scans when Method is 0, storing each result in its own
+/// Drives a single scan, or a chain of scans when Method is MultiScan, storing each result in its own
 /// field.
 /// </summary>
 public class Scan : BaseModel
@@ -32,9 +32,9 @@ public class Scan : BaseModel
         ScanMethod scanMethod;
         bool lastScan;
 
-        if ((int)Method == 0)
+        if (Method == ScanMethod.MultiScan)
         {
-            scanMethod = (ScanMethod)(++currStep);
+            scanMethod = ++currStep;
             // The chain ends at the first missing enum value, so the steps must be numbered
             // without gaps.
             lastScan = !Enum.IsDefined(typeof(ScanMethod), (int)scanMethod + 1);
@@ -69,7 +69,7 @@ public class Scan : BaseModel
     {
         ScanMethod scanMethod;
 
-        if ((int)Method == 0)
+        if (Method == ScanMethod.MultiScan)
         {
             scanMethod = currStep;
         }

@@ -407,7 +407,7 @@ public class TMQualityCheckParams : BaseModel
         Module = module;
         ID = copyFrom.ID;
 
-        if (module == 15)
+        if (module == (int)TMModules.AdditionalControls)
             Name = copyFrom.UsedCheckSet + " from " + DateTime.Now.ToString("HH:mm:ss");
         else
             Name = copyFrom.ProdOrderNo + " - " + copyFrom.Material;
@@ -443,7 +443,7 @@ public class TMQualityCheckShort : BaseModel
     public string Operator { get; set; }
     public DateTime? DateOfCheck { get; set; }
 
-    public bool IsAdditionalControl => Module == 15;
+    public bool IsAdditionalControl => Module == (int)TMModules.AdditionalControls;
 }
 
 /// <summary>

@@ -40,8 +40,8 @@ public class TMInterimStorageViewModel : BaseViewModel
 			await LORBELIARestApi.CheckAccessibility();
 
 		// The factory is fetched first because both lists below are filtered by it.
-		InterimStorage.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule(3);
-		OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(InterimStorage.Factory, 3);
+		InterimStorage.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)TMModules.InterimStorageofChemicals);
+		OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(InterimStorage.Factory, (int)TMModules.InterimStorageofChemicals);
 		OnPropertyChanged(nameof(OperatorList));
 		MaterialList = await LORBELIARestApi.TMChemMaterialGetRecordsByFactory(InterimStorage.Factory);
 		OnPropertyChanged(nameof(MaterialList));

@@ -33,8 +33,8 @@ public class TMLamellaWidthCheckViewModel : BaseViewModel
 		if (!initializing)
 			await LORBELIARestApi.CheckAccessibility();
 		// The factory must be known before operators and variants can be loaded for it.
-		LamellaWidthCheck.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule(11);
-		OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(LamellaWidthCheck.Factory, 11);
+		LamellaWidthCheck.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)TMModules.LamellaWidthCheck);
+		OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(LamellaWidthCheck.Factory, (int)TMModules.LamellaWidthCheck);
 		OnPropertyChanged(nameof(OperatorList));
 		WoolMaterialVariantList = await LORBELIARestApi.TMWoolMaterialVariantGetRecordsByFactory(LamellaWidthCheck.Factory);
 		OnPropertyChanged(nameof(WoolMaterialVariantList));

@@ -37,7 +37,7 @@ public class TMQualityCheckDetailEditViewModel : BaseViewModel
 
         QualityCheck = await LORBELIARestApi.TMQualityCheckGet(parameters.ID);
         DMS = new DMSFiles(DMSLoadType.ByParentID, parameters.ID, Guid.Parse("{dc045d83-b937-4cf1-bc3f-68094215c4cc}"), true);
-        if (parameters.Module == 15)
+        if (parameters.Module == (int)TMModules.AdditionalControls)
             DMS.BackgroundCaption = QualityCheck.UsedCheckSet + " from " + DateTime.Now.ToString("HH:mm:ss");
         else
             DMS.BackgroundCaption = $"{QualityCheck.ProdOrderNo} - {QualityCheck.Material}";
@@ -418,7 +418,7 @@ public class TMQualityCheckDetailEditViewModel : BaseViewModel
     {
         get
         {
-            return parameters?.Module == 15;
+            return parameters?.Module == (int)TMModules.AdditionalControls;
         }
     }
 
@@ -426,9 +426,9 @@ public class TMQualityCheckDetailEditViewModel : BaseViewModel
     {
         get
         {
-            if (parameters?.Module == 1)
+            if (parameters?.Module == (int)TMModules.ProductionControl)
                 return "Production Control Detail";
-            if (parameters?.Module == 6)
+            if (parameters?.Module == (int)TMModules.FinalQualityChecklist)
                 return "Final Quality Checklist Detail";
             else
                 return "Additional Control Detail";

@@ -78,14 +78,14 @@ public class TMRipAndPanelViewModel : BaseViewModel
         }
         // The server only runs the accessibility check when not initializing; the factory is
         // always reloaded and drives the operator and order queries below.
-        RipAndPanel.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule(7);
+        RipAndPanel.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)TMModules.RIPandPanelAssemblyCheckTest);
 
         await LoadProdOrder(RipAndPanel.ProdOrder?.ID);
         
         // The selected ID is captured before the list is replaced so the selection can be remapped
         // onto an instance from the new list; an ID no longer offered becomes null.
         var _operatorID = RipAndPanel.Operator?.ID;
-        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(RipAndPanel.Factory, 7);
+        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(RipAndPanel.Factory, (int)TMModules.RIPandPanelAssemblyCheckTest);
         OnPropertyChanged(nameof(OperatorList));
         RipAndPanel.Operator = _operatorID == null ? null : OperatorList.FirstOrDefault(x => x.ID == _operatorID);
 

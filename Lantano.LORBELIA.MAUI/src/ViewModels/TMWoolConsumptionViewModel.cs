@@ -46,11 +46,11 @@ public class TMWoolConsumptionViewModel : BaseViewModel
             await LORBELIARestApi.CheckAccessibility();
         }
         // Module 4 selects the wool consumption factory and operators, where the test page uses 7.
-        WoolConsumption.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule(4);
+        WoolConsumption.Factory = await LORBELIARestApi.TMFactoryGetByUserAndModule((int)TMModules.WoolConsumption);
         
         await LoadProdOrder(WoolConsumption.ProdOrder?.ID);
         
-        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(WoolConsumption.Factory, 4);
+        OperatorList = await LORBELIARestApi.TMOperatorGetRecordsByFactoryAndModule(WoolConsumption.Factory, (int)TMModules.WoolConsumption);
 		OnPropertyChanged(nameof(OperatorList));
 
         WoolList = await LORBELIARestApi.TMMaterialWoolTypeGetRecordsByFactory(WoolConsumption.Factory);
