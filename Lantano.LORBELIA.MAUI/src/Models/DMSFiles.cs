@@ -81,19 +81,14 @@ namespace Lantano.LORBELIA.MAUI.Models
                     string path = FileSystem.Current.CacheDirectory;
                     string fName = item.FileName + "." + item.FileExt;
                     string fullPath = Path.Combine(path, fName);
-                    CancellationToken cancellationToken1;
-                    cancellationToken1 = default(System.Threading.CancellationToken);
-                    await File.WriteAllBytesAsync(fullPath, item.FileData, cancellationToken1);
+                    await File.WriteAllBytesAsync(fullPath, item.FileData);
                     if (File.Exists(fullPath))
                     {
                         await Launcher.Default.OpenAsync(new OpenFileRequest("Open file", new ReadOnlyFile(fullPath)));
                     }
                     else
                     {
-                        CancellationToken cancellationToken;
-                        cancellationToken = default(System.Threading.CancellationToken);
-                        var toast = Toast.Make("The file was not saved successfully");
-                        await toast.Show(cancellationToken);
+                        await Toast.Make("The file was not saved successfully").Show();
                     }
                 }
             }

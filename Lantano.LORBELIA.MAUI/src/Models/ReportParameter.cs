@@ -83,8 +83,7 @@ public class ReportParameter : BaseModel
     public async Task FillValueList()
     {
         var apiClient = Resolver.Resolve<IFABSRestApiClient>();
-        var result = await apiClient.ReportParameterGetListBySQlID(this.SQLID.Value);
-        ValueList = result;
+        ValueList = await apiClient.ReportParameterGetListBySQlID(this.SQLID.Value);
         OnPropertyChanged("ValueList");
     }
 

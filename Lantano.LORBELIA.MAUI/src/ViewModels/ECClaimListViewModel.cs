@@ -40,7 +40,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
             // Fetches the page count for the same filter, which CanLoadMoreItems uses to stop lazy
             // loading.
-            ListSettings? listSettings = await LORBELIARestApi.ECClaimGetListSettingsByFilter(ClaimSearch.ClaimNumber,
+            ListSettings = await LORBELIARestApi.ECClaimGetListSettingsByFilter(ClaimSearch.ClaimNumber,
                                                                                           ClaimSearch.OrderNumber,
                                                                                           ClaimSearch.ExtInt?.ID,
                                                                                           ClaimSearch.SalesOffice?.ID,
@@ -48,7 +48,6 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
                                                                                           ClaimSearch.Customer,
                                                                                           ClaimSearch.Responsible?.ID,
                                                                                           ClaimSearch.Status?.ID);
-            ListSettings = listSettings;
 
             // Resets paging, so a reload starts again from page 1 instead of appending to the old
             // results.

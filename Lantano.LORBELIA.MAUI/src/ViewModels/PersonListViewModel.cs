@@ -33,8 +33,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
             // The filter sent here must match the one in LoadNextPage, or the page count would not
             // fit the pages returned.
-            var lst = await LORBELIARestApi.PersonGetListSettingsByFilter(ContactSearch!.SAPCode, ContactSearch!.FirstName, ContactSearch!.LastName, ContactSearch!.Country?.ID, ContactSearch!.CompanyName);
-            ListSettings = lst;
+            ListSettings = await LORBELIARestApi.PersonGetListSettingsByFilter(ContactSearch!.SAPCode, ContactSearch!.FirstName, ContactSearch!.LastName, ContactSearch!.Country?.ID, ContactSearch!.CompanyName);
 
             // Paging restarts at page 1 for every load, as LoadNextPage increments before
             // requesting.

@@ -28,8 +28,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
             // The same filter values are sent again for every page in LoadNextPage, so the page
             // count and the pages agree.
-            var lst = await LORBELIARestApi.ProjectGetListSettingsByFilter(ProjectSearch!.ProjectSAPCode, ProjectSearch!.ProjectName, ProjectSearch!.Territory?.ID, ProjectSearch!.Salesman?.ID, ProjectSearch!.Specifier?.ID, ProjectSearch!.Status?.ID);
-            ListSettings = lst;
+            ListSettings = await LORBELIARestApi.ProjectGetListSettingsByFilter(ProjectSearch!.ProjectSAPCode, ProjectSearch!.ProjectName, ProjectSearch!.Territory?.ID, ProjectSearch!.Salesman?.ID, ProjectSearch!.Specifier?.ID, ProjectSearch!.Status?.ID);
 
             // Reset to 0 because LoadNextPage increments before requesting, giving page 1 first.
             pageNo = 0;

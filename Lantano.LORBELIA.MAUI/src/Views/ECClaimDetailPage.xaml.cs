@@ -82,42 +82,27 @@ public partial class ECClaimDetailPage : BasePage<ECClaimDetailViewModel>
     {
         // The tap gesture's CommandParameter is expected to be bound to the row item; a missing or
         // differently typed parameter throws at the cast.
-        var notNullParameter = e.Parameter!;
-        var row = (ECOrderRow)notNullParameter;
-
-        await BindingContext.OrderRowClicked(row);
+        await BindingContext.OrderRowClicked((ECOrderRow)e.Parameter!);
     }
 
     async void RootCause_Tapped(System.Object sender, TappedEventArgs e)
     {
-        var notNullParameter = e.Parameter!;
-        var root = (ECRootCause)notNullParameter;
-
-        await BindingContext.RootCauseClicked(root);
+        await BindingContext.RootCauseClicked((ECRootCause)e.Parameter!);
     }
 
     async void Action_Tapped(System.Object sender, TappedEventArgs e)
     {
-        var notNullParameter = e.Parameter!;
-        var action = (ECAction)notNullParameter;
-
-        await BindingContext.ActionClicked(action);
+        await BindingContext.ActionClicked((ECAction)e.Parameter!);
     }
 
     async void Request_Tapped(System.Object sender, TappedEventArgs e)
     {
-        var notNullParameter = e.Parameter!;
-        var requ = (ECRequest)notNullParameter;
-
-        await BindingContext.RequestClicked(requ);
+        await BindingContext.RequestClicked((ECRequest)e.Parameter!);
     }
 
     async void Communication_Tapped(System.Object sender, TappedEventArgs e)
     {
-        var notNullParameter = e.Parameter!;
-        var comm = (ECCommunication)notNullParameter;
-
-        await BindingContext.CommunicationClicked(comm);
+        await BindingContext.CommunicationClicked((ECCommunication)e.Parameter!);
     }
 
     private async void btnEditStatus_Clicked(object sender, EventArgs e)

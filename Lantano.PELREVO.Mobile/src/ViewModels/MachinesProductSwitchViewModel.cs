@@ -91,7 +91,7 @@ public partial class MachinesProductSwitchViewModel : BaseViewModel, IRecipient<
 		}
 		else
 		{
-			Product = await RestApi.ProductGetFromPlanByMachineAndTime((Guid)Machine.ID!, DateTime.Now);
+			Product = await RestApi.ProductGetFromPlanByMachineAndTime(Machine.ID, DateTime.Now);
 
 			if (Product is null || Product.ID == null)
 			{
@@ -100,7 +100,7 @@ public partial class MachinesProductSwitchViewModel : BaseViewModel, IRecipient<
 			}
 			else
 			{
-				MaterialList = await RestApi.ProductBOMGetList((Guid)Product.ID);
+				MaterialList = await RestApi.ProductBOMGetList(Product.ID);
 
 				if (MaterialList.Count == 0)
 				{

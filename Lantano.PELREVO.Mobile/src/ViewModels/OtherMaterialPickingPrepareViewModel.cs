@@ -156,7 +156,7 @@ public partial class OtherMaterialPickingPrepareViewModel : BaseViewModel, IReci
                         // The field holds digits without a decimal point, so the integer is scaled
                         // by the configured places. Example: "01250" with 2 places gives 12.5.
                         Scan.Quantity =
-                            Math.Round((double)(quantity * Math.Pow(10, -MaterialPackaging.QuantityDecPlace.GetValueOrDefault())),
+                            Math.Round(quantity * Math.Pow(10, -MaterialPackaging.QuantityDecPlace.GetValueOrDefault()),
                                 MaterialPackaging.QuantityDecPlace.GetValueOrDefault());
                     }
                 }

@@ -27,17 +27,15 @@ public partial class BlueBoxUnstockingPage : BasePage<BlueBoxUnstockingViewModel
     /// </summary>
     private async void EnterCode_Clicked(object sender, EventArgs e)
     {
-        var popup = PopupService.ShowPopupAsync<
+        var result = await PopupService.ShowPopupAsync<
             PopupEnterCodePage,
             Models.EnterCodeParam
         >(this.Navigation, Global.DefaultPopupOptions, CancellationToken.None);
 
-        var result = await popup;
         // A cancelled popup sends nothing, so the list and counts stay unchanged.
         if (!result.Result.IsCanceled)
         {
-            var msg = new DataWedgeMessage(result.Result.Code);
-            BindingContext.Receive(msg);
+            BindingContext.Receive(new DataWedgeMessage(result.Result.Code));
         }
     }
 }

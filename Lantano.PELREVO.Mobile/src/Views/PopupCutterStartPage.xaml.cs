@@ -29,12 +29,11 @@ public partial class PopupCutterStartPage : Popup<CutterParam>
 
         if (pickerResult != null)
         {
-            var result = pickerResult;
             // Any picker result other than Cancel, including a cleared value, is written back, so
             // ActionTime may become null.
-            if (result.ButtonResult != Maui.NullableDateTimePicker.PopupButtons.Cancel)
+            if (pickerResult.ButtonResult != Maui.NullableDateTimePicker.PopupButtons.Cancel)
             {
-                Parameter.ActionTime = result.SelectedDateTime;
+                Parameter.ActionTime = pickerResult.SelectedDateTime;
                 // Parameter keeps the same instance, so the binding to Parameter.ActionTime would
                 // not refresh by itself; raising the change for Parameter makes the read-only
                 // Entry re-read the time.
