@@ -15,12 +15,12 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
             TruckLoadCheckItems = await LORBELIARestApi.LGTruckLoadCheckGetList();
 
             foreach (BTBackgroundTask task in Global.BackgroundTaskList.Where(x => x is BTTruckLoadCheck && x.Status != BackgroundTaskStatus.Finished)) {
-                Guid loadInfoID = ((BTTruckLoadCheck)task).TruckLoadCheck.GatehouseID;
+                Guid gatehouseID = ((BTTruckLoadCheck)task).TruckLoadCheck.GatehouseID;
 
-                LGTruckLoadCheck? loadInfo = TruckLoadCheckItems.FirstOrDefault(p => p.GatehouseID == loadInfoID);
+                LGTruckLoadCheck? truckLoadCheck = TruckLoadCheckItems.FirstOrDefault(p => p.GatehouseID == gatehouseID);
 
-                if (loadInfo != null)
-                    loadInfo.IsUploading = true;
+                if (truckLoadCheck != null)
+                    truckLoadCheck.IsUploading = true;
             }
 
             OnPropertyChanged(nameof(TruckLoadCheckItems));

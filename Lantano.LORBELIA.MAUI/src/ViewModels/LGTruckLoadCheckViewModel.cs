@@ -41,8 +41,8 @@ namespace Lantano.LORBELIA.MAUI.ViewModels {
             OnPropertyChanged(nameof(TruckLoadCheck));
         }
 
-        public void ScanGPSTrackerID(string gpSTrackerID) {
-            TruckLoadCheck.GPSTrackerID = gpSTrackerID;
+        public void ScanGPSTrackerID(string gpsTrackerID) {
+            TruckLoadCheck.GPSTrackerID = gpsTrackerID;
             OnPropertyChanged(nameof(TruckLoadCheck));
         }
 

@@ -41,10 +41,10 @@ public partial class PopupScanBarcodePage : Popup<string>
     {
         if (CameraView.Cameras.Any())
         {
-            var name = CameraView.Cameras[0];
-            if (name != null)
+            var camera = CameraView.Cameras[0];
+            if (camera != null)
             {
-                CameraView.Camera = name;
+                CameraView.Camera = camera;
                 Microsoft.Maui.ApplicationModel.MainThread.BeginInvokeOnMainThread(async () =>
                 {
                     if (await CameraView.StartCameraAsync() != CameraResult.Success)

@@ -62,11 +62,11 @@ namespace Lantano.PELREVO.Mobile.ViewModels
                     // Characters 0–9 plus 13–15 give a 13-character serial; characters 10–12 are
                     // dropped. For example, "A123456789XYZ456" would become "A123456789456",
                     // except that this code fails the digit check.
-                    var lastEight = TubCode[..10] + TubCode.Substring(13, 3);
-                    Tub = await RestApi.TubGetBySerialNo(lastEight);
+                    var serialNo = TubCode[..10] + TubCode.Substring(13, 3);
+                    Tub = await RestApi.TubGetBySerialNo(serialNo);
                     if (Tub?.ID == null)
                     {
-                        await Global.ShowMessage(string.Format(AppRes.ScanStatusError_TNF, lastEight));
+                        await Global.ShowMessage(string.Format(AppRes.ScanStatusError_TNF, serialNo));
                         await Global.ErrorBeep();
                         Tub = null;
                     }

@@ -144,8 +144,8 @@ namespace Lantano.PELREVO.Mobile.ViewModels
                 return;
             }
 
-            var backLight = Utils.FindResource<Color>("LightSecondColor");
-            var backColor = Utils.FindResource<Color>("LightEdit2BorderColor");
+            var normalBackColor = Utils.FindResource<Color>("LightSecondColor");
+            var selectedBackColor = Utils.FindResource<Color>("LightEdit2BorderColor");
 
             // Ο στόχος είναι να σκανάρει την Ruggli μόνο μια φορά. Έπειτα σκανάρει υλικά.
             foreach (var item in MaterialList)
@@ -158,7 +158,7 @@ namespace Lantano.PELREVO.Mobile.ViewModels
                     ProductID = Product.ID,
                     MaterialID = item.ID,
                     MaterialName = item.Name,
-                    BackColor = backLight
+                    BackColor = normalBackColor
                 };
                 ScannedCodes.Add(code);
             }
@@ -166,7 +166,7 @@ namespace Lantano.PELREVO.Mobile.ViewModels
             // The list cannot be empty here, because an empty BOM returned earlier. The first
             // material is selected by default.
             CurrentCode = ScannedCodes[0];
-            CurrentCode.BackColor = backColor;
+            CurrentCode.BackColor = selectedBackColor;
             // Step is set after CurrentCode on purpose. Setting Step raises InfoMessage, which
             // formats the name of the material now selected.
             Step = "ScanMaterialCode";
@@ -210,20 +210,20 @@ namespace Lantano.PELREVO.Mobile.ViewModels
         [RelayCommand]
         private void ChooseMaterial(Guid scanID)
         {
-            var backLight = Utils.FindResource<Color>("LightSecondColor");
-            var backColor = Utils.FindResource<Color>("LightEdit2BorderColor");
+            var normalBackColor = Utils.FindResource<Color>("LightSecondColor");
+            var selectedBackColor = Utils.FindResource<Color>("LightEdit2BorderColor");
 
             // Every row is reset first, so only the chosen material is highlighted.
             foreach (var item in ScannedCodes)
             {
-                if (item.BackColor != backLight)
+                if (item.BackColor != normalBackColor)
                 {
-                    item.BackColor = backLight;
+                    item.BackColor = normalBackColor;
                 }
             }
 
             CurrentCode = ScannedCodes.FirstOrDefault (x => x.ScanID == scanID);
-            CurrentCode.BackColor = backColor;
+            CurrentCode.BackColor = selectedBackColor;
             // Step is set last, as in ScanRuggliCode, so that InfoMessage shows the newly chosen
             // material's name.
             Step = "ScanMaterialCode";

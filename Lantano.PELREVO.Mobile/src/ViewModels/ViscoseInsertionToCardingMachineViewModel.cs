@@ -116,8 +116,8 @@ namespace Lantano.PELREVO.Mobile.ViewModels
                 // The batch name is built from the earliest loading time among its packages; with
                 // no packages the current time is used, e.g. 5 March 2024 14:07:09 gives
                 // "240305140709".
-                DateTime? lastPackageTime = Tables.Packages.Where(x => x.BatchID == batchID).MinBy(p => p.LoadingTime)?.LoadingTime;
-                string batchName = (lastPackageTime ?? DateTime.Now).ToString("yyMMddHHmmss");
+                DateTime? firstLoadingTime = Tables.Packages.Where(x => x.BatchID == batchID).MinBy(p => p.LoadingTime)?.LoadingTime;
+                string batchName = (firstLoadingTime ?? DateTime.Now).ToString("yyMMddHHmmss");
                 await Global.ShowMessage(string.Format(AppRes.ViscoseBatchWasConsumed, batchName));
                 await Global.OKBeep();
                 // The old batch is reported consumed before the insert, and data is reloaded so

@@ -20,14 +20,14 @@ public partial class OtherMaterialBlockageOnMachinePage : BasePage<OtherMaterial
 
     private async void EnterCode_Clicked(object sender, EventArgs e)
     {
-        IPopupResult<EnterCodeParam> entercodeCodeResult = await PopupService.ShowPopupAsync<PopupEnterCodePage, EnterCodeParam>(Navigation, options: Global.DefaultPopupOptions);
+        IPopupResult<EnterCodeParam> result = await PopupService.ShowPopupAsync<PopupEnterCodePage, EnterCodeParam>(Navigation, options: Global.DefaultPopupOptions);
 
         // Cancelling the popup leaves the screen unchanged.
-        if (!entercodeCodeResult.Result.IsCanceled)
+        if (!result.Result.IsCanceled)
         {
             // A typed code goes through the same message path as a scanned one, so both are
             // handled alike.
-            BindingContext.Receive(new Messages.DataWedgeMessage(entercodeCodeResult.Result.Code));
+            BindingContext.Receive(new Messages.DataWedgeMessage(result.Result.Code));
         }
     }
 

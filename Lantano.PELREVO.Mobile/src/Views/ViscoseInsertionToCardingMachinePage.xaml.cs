@@ -53,9 +53,9 @@ public partial class ViscoseInsertionToCardingMachinePage : BasePage<ViscoseInse
             return;
         }
         // A popup with no entered time falls back to the current time below.
-        var id = await PopupService.ShowPopupAsync<PopupCutterStartPage, CutterParam>(Navigation, Global.DefaultPopupOptions);
-        if (!id.Result.IsCanceled)
-            await BindingContext.StartCutter(id.Result.ActionTime ?? Global.GetCurrentDateTime());
+        var result = await PopupService.ShowPopupAsync<PopupCutterStartPage, CutterParam>(Navigation, Global.DefaultPopupOptions);
+        if (!result.Result.IsCanceled)
+            await BindingContext.StartCutter(result.Result.ActionTime ?? Global.GetCurrentDateTime());
     }
 
     private async void CutterStopButton_Clicked(object sender, EventArgs e)
@@ -69,9 +69,9 @@ public partial class ViscoseInsertionToCardingMachinePage : BasePage<ViscoseInse
             return;
         }
 
-        var id = await PopupService.ShowPopupAsync<PopupCutterStopPage, CutterParam>(Navigation, Global.DefaultPopupOptions);
-        if (!id.Result.IsCanceled)
-            await BindingContext.StopCutter(id.Result.ActionTime ?? Global.GetCurrentDateTime());
+        var result = await PopupService.ShowPopupAsync<PopupCutterStopPage, CutterParam>(Navigation, Global.DefaultPopupOptions);
+        if (!result.Result.IsCanceled)
+            await BindingContext.StopCutter(result.Result.ActionTime ?? Global.GetCurrentDateTime());
     }
 
     private async void AddNewBatchButton_Clicked(object sender, EventArgs e)
