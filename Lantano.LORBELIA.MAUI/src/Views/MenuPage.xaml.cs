@@ -296,7 +296,7 @@ public partial class MenuPage : BasePage<MenuViewModel>
 		item!.IsEnabled = false;
 		try
 		{
-			// Same page as production controls, selected by the FinalInspection module value.
+			// Same page as production controls, selected by the FinalQualityChecklist module value.
 			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMModules.FinalQualityChecklist } }, true);
 		}
 		finally
@@ -311,8 +311,7 @@ public partial class MenuPage : BasePage<MenuViewModel>
 		item!.IsEnabled = false;
 		try
 		{
-			// Same page as production controls, selected by the AdditionalInspections module
-			// value.
+			// Same page as production controls, selected by the AdditionalControls module value.
 			await NavigationService.ShowPageEx<TMQualityCheckListPage>(Guid.NewGuid(), new Dictionary<string, object> { { "Module", TMModules.AdditionalControls } }, true);
 		}
 		finally
