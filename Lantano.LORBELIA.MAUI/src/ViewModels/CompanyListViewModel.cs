@@ -61,8 +61,9 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
         /// </summary>
         public async Task LoadNextPage()
         {
+            // Counts loaded pages only, so a page whose request failed is asked for again.
+            var list = await LORBELIARestApi.CompanyGetListByFilter(ContactSearch.SAPCode, ContactSearch.CompanyName, ContactSearch.OfficialName, ContactSearch.City, ContactSearch.Country?.ID, pageNo + 1);
             pageNo++;
-            var list = await LORBELIARestApi.CompanyGetListByFilter(ContactSearch.SAPCode, ContactSearch.CompanyName, ContactSearch.OfficialName, ContactSearch.City, ContactSearch.Country?.ID, pageNo);
             CompanyItems.AddRange(list);
         }
 
@@ -78,8 +79,6 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             }
             catch (Exception ex)
             {
-                // The failed page is asked for again on the next load.
-                pageNo--;
                 await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally

@@ -30,8 +30,9 @@ public partial class DAAuthorizingRequestListViewModel : BaseViewModel
     }
     public async Task LoadNextPage()
     {
-        pageNo++; 
-        var list=await LORBELIARestApi.DAAuthorizingRequestGetList(pageNo);
+        // Counts loaded pages only, so a page whose request failed is asked for again.
+        var list=await LORBELIARestApi.DAAuthorizingRequestGetList(pageNo + 1);
+        pageNo++;
         ApprovalItems.AddRange(list);
     }
 
@@ -49,8 +50,6 @@ public partial class DAAuthorizingRequestListViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            // The failed page is asked for again on the next load.
-            pageNo--;
             await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
         }
         finally

@@ -76,9 +76,7 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
         /// </summary>
         public async Task LoadNextPage()
         {
-            // Incremented before the call, so the first request asks for page 1.
-            pageNo = pageNo + 1;
-
+            // Counts loaded pages only, so a page whose request failed is asked for again.
             ObservableCollection<ECClaimShort> list = await LORBELIARestApi.ECClaimGetListByFilter(ClaimSearch.ClaimNumber, 
                                                                                                ClaimSearch.OrderNumber, 
                                                                                                ClaimSearch.ExtInt?.ID,
@@ -87,7 +85,8 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
                                                                                                ClaimSearch.Customer, 
                                                                                                ClaimSearch.Responsible?.ID,
                                                                                                ClaimSearch.Status?.ID,
-                                                                                               pageNo);
+                                                                                               pageNo + 1);
+            pageNo++;
             // Appends rather than replaces, so the earlier pages stay in the list.
             ClaimItems.AddRange(list);
         }
@@ -109,8 +108,6 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             }
             catch (Exception ex)
             {
-                // The failed page is asked for again on the next load.
-                pageNo--;
                 await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally

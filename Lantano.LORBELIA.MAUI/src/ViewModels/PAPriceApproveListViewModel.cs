@@ -45,9 +45,9 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task LoadNextPage()
         {
-            // Incremented before the request, so pageNo always names the last page asked for.
+            // Counts loaded pages only, so a page whose request failed is asked for again.
+            var items = await LORBELIARestApi.PAPriceApproveGetList(pageNo + 1);
             pageNo++;
-            var items = await LORBELIARestApi.PAPriceApproveGetList(pageNo);
             PriceApproveItems.AddRange(items);
         }
         
@@ -63,8 +63,6 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             }
             catch (Exception ex)
             {
-                // The failed page is asked for again on the next load.
-                pageNo--;
                 await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally

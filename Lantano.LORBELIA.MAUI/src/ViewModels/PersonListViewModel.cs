@@ -63,9 +63,9 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task LoadNextPage()
         {
-            // pageNo names the last page requested.
+            // Counts loaded pages only, so a page whose request failed is asked for again.
+            var items = await LORBELIARestApi.PersonGetListByFilter(ContactSearch!.SAPCode, ContactSearch!.FirstName, ContactSearch!.LastName, ContactSearch!.Country?.ID, ContactSearch!.CompanyName, pageNo + 1);
             pageNo++;
-            var items = await LORBELIARestApi.PersonGetListByFilter(ContactSearch!.SAPCode, ContactSearch!.FirstName, ContactSearch!.LastName, ContactSearch!.Country?.ID, ContactSearch!.CompanyName, pageNo);
             PersonItems.AddRange(items);
         }
         
@@ -80,8 +80,6 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             }
             catch (Exception ex)
             {
-                // The failed page is asked for again on the next load.
-                pageNo--;
                 await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally

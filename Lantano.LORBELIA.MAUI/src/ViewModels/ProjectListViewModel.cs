@@ -46,9 +46,9 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task LoadNextPage()
         {
-            // Incremented before the request, so pageNo names the last page asked for.
+            // Counts loaded pages only, so a page whose request failed is asked for again.
+            var items = await LORBELIARestApi.ProjectGetListByFilter(ProjectSearch!.ProjectSAPCode, ProjectSearch!.ProjectName, ProjectSearch!.Territory?.ID, ProjectSearch!.Salesman?.ID, ProjectSearch!.Specifier?.ID, ProjectSearch!.Status?.ID, pageNo + 1);
             pageNo++;
-            var items = await LORBELIARestApi.ProjectGetListByFilter(ProjectSearch!.ProjectSAPCode, ProjectSearch!.ProjectName, ProjectSearch!.Territory?.ID, ProjectSearch!.Salesman?.ID, ProjectSearch!.Specifier?.ID, ProjectSearch!.Status?.ID, pageNo);
             ProjectItems.AddRange(items);
         }
         
@@ -64,8 +64,6 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
             }
             catch (Exception ex)
             {
-                // The failed page is asked for again on the next load.
-                pageNo--;
                 await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally

@@ -64,23 +64,12 @@ namespace Lantano.LORBELIA.MAUI.ViewModels
 
         public async Task LoadNextPage()
         {
-            // Pages are numbered from 1: LoadData resets pageNo to 0 and this increment runs
-            // before the first request.
+            // Counts loaded pages only, so a page whose request failed is asked for again.
+            var quotationList = await LORBELIARestApi.QuotationGetListByFilter2(QuotationSearch.Customer?.ID, QuotationSearch.Status?.ID,
+                QuotationSearch.DeliveryArea, QuotationSearch.Project?.ID, QuotationSearch.QuotationNumber, QuotationSearch.FollowUpDateFrom,
+                QuotationSearch.FollowUpDateTo, QuotationSearch.Branch?.ID, QuotationSearch.Division?.ID, QuotationSearch.Territory?.ID,
+                QuotationSearch.Salesman?.ID, int.Parse(QuotationSearch.KeyQuotation), pageNo + 1);
             pageNo++;
-
-            List<QuotationShort> quotationList;
-            try
-            {
-                quotationList = (await LORBELIARestApi.QuotationGetListByFilter2(QuotationSearch.Customer?.ID, QuotationSearch.Status?.ID,
-                    QuotationSearch.DeliveryArea, QuotationSearch.Project?.ID, QuotationSearch.QuotationNumber, QuotationSearch.FollowUpDateFrom,
-                    QuotationSearch.FollowUpDateTo, QuotationSearch.Branch?.ID, QuotationSearch.Division?.ID, QuotationSearch.Territory?.ID,
-                    QuotationSearch.Salesman?.ID, int.Parse(QuotationSearch.KeyQuotation), pageNo)).ToList();
-            }
-            catch
-            {
-                pageNo--;
-                throw;
-            }
 
             QuotationItems.AddRange(quotationList);
         }

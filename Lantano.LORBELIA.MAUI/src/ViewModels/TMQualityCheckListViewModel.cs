@@ -69,10 +69,9 @@ public partial class TMQualityCheckListViewModel : BaseViewModel
 
     public async Task LoadNextPage()
     {
-        // Pages are 1-based: the counter moves forward before the request, so the first call
-        // fetches page 1.
+        // Counts loaded pages only, so a page whose request failed is asked for again.
+        var items = await LORBELIARestApi.TMQualityCheckGetListByModuleAndUser(module, pageNo + 1);
         pageNo++;
-        var items = await LORBELIARestApi.TMQualityCheckGetListByModuleAndUser(module, pageNo);
         QualityCheckItems.AddRange(items);
     }
 
@@ -88,8 +87,6 @@ public partial class TMQualityCheckListViewModel : BaseViewModel
         }
         catch (Exception ex)
         {
-            // The failed page is asked for again on the next load.
-            pageNo--;
             await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
         }
         finally

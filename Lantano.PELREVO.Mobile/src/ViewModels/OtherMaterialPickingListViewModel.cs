@@ -42,11 +42,9 @@ namespace Lantano.PELREVO.Mobile.ViewModels
 
         public async Task LoadNextPage()
         {
-            // Incremented before the request, so the first page requested is 1 after LoadData
-            // resets pageNo to 0.
+            // Counts loaded pages only, so a page whose request failed is asked for again.
+            var items = await RestApi.OtherMaterialPickingGetList(pageNo + 1);
             pageNo++;
-
-            var items = await RestApi.OtherMaterialPickingGetList(pageNo);
             MaterialPickingItems.AddRange(items);
         }
 
@@ -61,8 +59,6 @@ namespace Lantano.PELREVO.Mobile.ViewModels
             }
             catch (Exception ex)
             {
-                // The failed page is asked for again on the next load.
-                pageNo--;
                 await Utils.DisplayError(ex.InnerException?.Message ?? ex.Message);
             }
             finally
