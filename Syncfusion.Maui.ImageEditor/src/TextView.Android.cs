@@ -33,8 +33,9 @@ namespace Syncfusion.Maui.ImageEditor
                 {
                     left = Width * textSettings.Bounds.X;
                     top = Height * textSettings.Bounds.Y;
-                    this.UpdateEditorTransformFromCache(ref left, ref top, desireSize);
                 }
+
+                this.UpdateEditorTransformFromCache(ref left, ref top, desireSize);
             }
             else
             {

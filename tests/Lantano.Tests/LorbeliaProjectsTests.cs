@@ -198,6 +198,8 @@ public class LorbeliaProjectsTests(ServerFixture server)
             phone.Type(DateEntry(phone), Iso(today.AddDays(60)));
             phone.Tap("Save");
             Edit(phone, 4);
+            // Four saves have reloaded the quotation; the picker still offers the 37 months once.
+            Assert.Equal(37, phone.Run(() => ((Picker)phone.Items.First(i => i.Kind == ItemKind.Picker).Element).ItemsSource.Count));
             var month = today.AddMonths(7).ToString("MM") + "/" + today.AddMonths(7).ToString("yy");
             phone.Pick(phone.Items.First(i => i.Kind == ItemKind.Picker), month);
             phone.Tap("Save");

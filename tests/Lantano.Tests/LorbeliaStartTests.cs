@@ -1,4 +1,5 @@
 using Lantano.LORBELIA;
+using Lantano.LORBELIA.MAUI;
 using Lantano.LORBELIA.MAUI.Views;
 using MauiHost;
 
@@ -81,6 +82,41 @@ public class LorbeliaStartTests(ServerFixture server)
         Assert.Equal("Wrong password.", phone.PendingDialog?.Message);
         phone.Answer("ok");
         Assert.Equal(userID, Settings.UserID);
+    }
+
+    [Fact]
+    public void ALoginWhoseTokenCannotBeRegistered_StillDropsThePreviousUsersQueuedTasks()
+    {
+        server.Restart();
+        try
+        {
+            // The admin's vehicle inspection stays queued: the server is out of reach while it runs.
+            using var phone = LorbeliaSteps.LoggedIn(server, "admin", "admin");
+            phone.Tap("Vehicle Inspection");
+            phone.Tap("LJ 123-AB");
+            phone.Pick(phone.ItemAfter("Result"), "Vehicle OK");
+            server.App.StopAsync().GetAwaiter().GetResult();
+            phone.Tap("Save");
+            while (phone.PendingDialog is not null)
+                phone.Answer("ok");
+            Assert.Equal(1, phone.Run(() => Global.BackgroundTaskList.Count));
+
+            // Another user logs in while the server refuses to register the device's token.
+            server.Restart();
+            server.Sql("CREATE TRIGGER refuse_tokens BEFORE INSERT ON lb_notification_token BEGIN SELECT RAISE(ABORT, 'token store unavailable'); END");
+            phone.Run(() => phone.Window.Page!.Navigation.PopToRootAsync());
+            phone.Settle();
+            phone.Tap("Login");
+            phone.LogIn(server.Lorbelia, "single", "single");
+            Assert.Contains("token store unavailable", phone.PendingDialog?.Message);
+            phone.Answer("ok");
+            Assert.Equal("single", Settings.UserLogin);
+            Assert.Equal(0, phone.Run(() => Global.BackgroundTaskList.Count));
+        }
+        finally
+        {
+            server.Restart();
+        }
     }
 
     [Fact]

@@ -62,6 +62,11 @@ public partial class LoginViewModel : BaseViewModel
                 Settings.UserLangID = dbResult.LanguageID.ToString();
                 Settings.UserLangCode = dbResult.LanguageCode;
 
+                // Queued tasks and files of the previous user are dropped so they are not sent
+                // under the new account, even if a step below fails.
+                Global.BackgroundTaskList.Clear();
+                Global.DMSFiles.Clear();
+
                 // The typed password is cleared once the login succeeds, and is never written to
                 // Settings.
                 userPassword = "";
@@ -83,11 +88,6 @@ public partial class LoginViewModel : BaseViewModel
                 }
 
                 await Utils.DisplayInfo(popupResult);
-
-                // Queued tasks and files of the previous user are dropped so they are not sent
-                // under the new account.
-                Global.BackgroundTaskList.Clear();
-                Global.DMSFiles.Clear();
 
                 await NavigationService.CloseAllAndShowPage<MenuPage>();
             }
