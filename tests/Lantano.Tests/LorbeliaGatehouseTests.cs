@@ -65,16 +65,8 @@ public class LorbeliaGatehouseTests(ServerFixture server)
     public void VehicleInspection_QueuedAndNotSent_IsHiddenFromTheList_AndDeletingItRemovesItsTask_AfterTheQuestion() => OnFreshData(() =>
     {
         using var phone = LorbeliaSteps.LoggedIn(server, "admin", "admin");
-        phone.Tap("Vehicle Inspection");
-        phone.Tap("LJ 123-AB");
-        phone.Pick(phone.ItemAfter("Result"), "Vehicle OK");
-
         // The server is out of reach while the task runs: the task stays in the list, in error.
-        server.App.StopAsync().GetAwaiter().GetResult();
-        phone.Tap("Save");
-        while (phone.PendingDialog is not null)
-            phone.Answer("ok");
-        var task = phone.Run(() => Global.BackgroundTaskList.OfType<BTVehicleInspection>().Single());
+        var task = phone.QueueAnUnsentVehicleInspection(server);
         Assert.Equal(BackgroundTaskStatus.Error, task.Status);
 
         server.Restart();

@@ -92,13 +92,7 @@ public class LorbeliaStartTests(ServerFixture server)
         {
             // The admin's vehicle inspection stays queued: the server is out of reach while it runs.
             using var phone = LorbeliaSteps.LoggedIn(server, "admin", "admin");
-            phone.Tap("Vehicle Inspection");
-            phone.Tap("LJ 123-AB");
-            phone.Pick(phone.ItemAfter("Result"), "Vehicle OK");
-            server.App.StopAsync().GetAwaiter().GetResult();
-            phone.Tap("Save");
-            while (phone.PendingDialog is not null)
-                phone.Answer("ok");
+            phone.QueueAnUnsentVehicleInspection(server);
             Assert.Equal(1, phone.Run(() => Global.BackgroundTaskList.Count));
 
             // Another user logs in while the server refuses to register the device's token.

@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using Lantano.LORBELIA.MAUI;
+using Lantano.LORBELIA.MAUI.Models;
 using Lantano.LORBELIA.MAUI.Services;
 using Lantano.LORBELIA.MAUI.Views;
 using MauiHost;
@@ -290,6 +291,20 @@ static class LorbeliaSteps
             .Where(m => m.Success)
             .Select(m => int.Parse(m.Groups[1].Value));
         return phone.Item(numbers.ElementAt(skip));
+    }
+
+    /// <summary>Vehicle Inspection → LJ 123-AB → Vehicle OK → Save while the server is out of reach: the
+    /// task stays in the list, in error. The server is left stopped.</summary>
+    public static BTVehicleInspection QueueAnUnsentVehicleInspection(this Phone phone, ServerFixture server)
+    {
+        phone.Tap("Vehicle Inspection");
+        phone.Tap("LJ 123-AB");
+        phone.Pick(phone.ItemAfter("Result"), "Vehicle OK");
+        server.App.StopAsync().GetAwaiter().GetResult();
+        phone.Tap("Save");
+        while (phone.PendingDialog is not null)
+            phone.Answer("ok");
+        return phone.Run(() => Global.BackgroundTaskList.OfType<BTVehicleInspection>().Single());
     }
 
     /// <summary>The forms' refusal to save with a mandatory field empty, answered.</summary>
