@@ -380,11 +380,13 @@ namespace Syncfusion.Maui.ImageEditor
                 this.editor.FontAttributes = cachedTextSettings.TextStyle.FontAttributes;
 
                 var colorcachedTextSettings = ImageHelper.BrushToColorConverter(cachedTextSettings.Background);
+#if __ANDROID__
                 if (this.editor.Handler is not null &&
                    this.editor.Handler.PlatformView is AppCompatEditText customEditor)
                 {
                     NativeHelper.SetEditorBackground(colorcachedTextSettings, customEditor, cachedTextSettings.Opacity);
                 }
+#endif
             }
 
             this.editor.Text = inputCache.Text;
@@ -465,11 +467,13 @@ namespace Syncfusion.Maui.ImageEditor
             if (propertyName == ImageEditorTextSettings.TextAlignmentProperty.PropertyName)
             {
                 this.textSettings.TextAlignment = (newValue as TextAlignment?) ?? TextAlignment.Start;
+#if __ANDROID__
                 if (this.editor.Handler is not null
                     && this.editor.Handler.PlatformView is AppCompatEditText customEditor)
                 {
                     customEditor.JustificationMode = Android.Text.JustificationMode.InterWord;
                 }
+#endif
 
                 this.editor.HorizontalTextAlignment = this.textSettings.TextAlignment;
             }
@@ -504,11 +508,13 @@ namespace Syncfusion.Maui.ImageEditor
             {
                 this.textSettings.Background = (newValue as Brush) ?? Brush.Transparent;
                 var editorBackgroundColor = ImageHelper.BrushToColorConverter(this.textSettings.Background);
+#if __ANDROID__
                 if (this.editor.Handler is not null &&
                    this.editor.Handler.PlatformView is AppCompatEditText customEditor)
                 {
                     NativeHelper.SetEditorBackground(editorBackgroundColor, customEditor, this.textSettings.Opacity);
                 }
+#endif
 
                 this.InvalidateView();
             }
@@ -558,11 +564,13 @@ namespace Syncfusion.Maui.ImageEditor
                 var backgroundColor = ImageHelper.BrushToColorConverter(this.textSettings.Background);
                 var opacity = (float)(newValue as double? ?? 1);
                 this.textSettings.Opacity = opacity;
+#if __ANDROID__
                 if (this.editor.Handler is not null &&
                    this.editor.Handler.PlatformView is AppCompatEditText customEditor)
                 {
                     NativeHelper.SetEditorBackground(backgroundColor, customEditor, opacity);
                 }
+#endif
             }
             else if (propertyName == ImageEditorAnnotationSettings.AllowResizeProperty.PropertyName)
             {
@@ -755,11 +763,13 @@ namespace Syncfusion.Maui.ImageEditor
                 // We want to update this. Since we are updating when its rotatable.
                 // For android, textAlign will be updated after editing/painting/cropping.
                 // we need to set the jastification mode for better textAlign.
+#if __ANDROID__
                 if (this.editor.Handler is not null
                     && this.editor.Handler.PlatformView is AppCompatEditText customEditor)
                 {
                     customEditor.JustificationMode = Android.Text.JustificationMode.InterWord;
                 }
+#endif
 
                 this.editor.HorizontalTextAlignment = this.textSettings.TextAlignment;
             }
@@ -788,11 +798,13 @@ namespace Syncfusion.Maui.ImageEditor
             else if (e.PropertyName == ImageEditorTextSettings.BackgroundProperty.PropertyName)
             {
                 var editorBackgroundColor = ImageHelper.BrushToColorConverter(this.textSettings.Background);
+#if __ANDROID__
                 if (this.editor.Handler is not null &&
                    this.editor.Handler.PlatformView is AppCompatEditText customEditor)
                 {
                     NativeHelper.SetEditorBackground(editorBackgroundColor, customEditor, this.textSettings.Opacity);
                 }
+#endif
 
                 this.InvalidateView();
             }
@@ -827,11 +839,13 @@ namespace Syncfusion.Maui.ImageEditor
             }
             else if (e.PropertyName == ImageEditorAnnotationSettings.OpacityProperty.PropertyName)
             {
+#if __ANDROID__
                 if (this.editor.Handler is not null &&
                    this.editor.Handler.PlatformView is AppCompatEditText customEditor)
                 {
                     NativeHelper.SetEditorBackground(ImageHelper.BrushToColorConverter(this.textSettings.Background), customEditor, this.textSettings.Opacity);
                 }
+#endif
             }
             else if (e.PropertyName == ImageEditorAnnotationSettings.AllowResizeProperty.PropertyName)
             {
